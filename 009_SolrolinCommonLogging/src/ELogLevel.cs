@@ -1,0 +1,11 @@
+namespace Solrolin.Common.Logging
+{
+    public enum ELogLevel
+    {
+        Debug,
+        Info,
+        Warning,
+        Error,
+        Fatal
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace Solrolin.Common.Logging
+{
+    public interface ILogEntryFactory<out TLogEntry>
+    {
+        TLogEntry CreateLogEntry(object message, ELogLevel logLevel, DateTime timeStamp);
+    }
+}

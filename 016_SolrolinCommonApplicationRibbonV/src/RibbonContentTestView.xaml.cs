@@ -1,0 +1,13 @@
+namespace Solrolin.Common.Application.Ribbon.Views
+{
+    /// <summary>
+    /// Interaction logic for RibbonContentTestView.xaml
+    /// </summary>
+    public partial class RibbonContentTestView
+    {
+        public RibbonContentTestView()
+        {
+            InitializeComponent();
+        }
+    }
+}

@@ -1,0 +1,50 @@
+namespace Solrolin.Common.Application.Module
+{
+  using System.Windows;
+
+  using Autofac;
+  using global::Common.Logging;
+
+  using Solrolin.Common.Application.Ribbon.ViewModels;
+  using Solrolin.Common.Application.Ribbon.Views;
+  using Solrolin.Framework;
+  using Solrolin.Framework.WPF.ViewModels;
+
+  /// <summary>
+  ///   This class implements the module for the ribbon for Solrolin.Common.Applications.
+  /// </summary>
+  public class RibbonModule : Autofac.Module
+  {
+    /// <summary>
+    ///   The logger.
+    /// </summary>
+    private static readonly ILog Log = LogManager.GetCurrentClassLogger();
+
+    #region Constructors and Destructors
+
+    /// <summary>
+    ///   Initializes a new instance of the <see cref="RibbonModule" /> class.
+    /// </summary>
+    public RibbonModule()
+    {
+    }
+
+    #endregion
+
+    #region Methods
+
+    /// <summary>
+    ///   Override to add registrations to the container.
+    /// </summary>
+    ///
+    /// <param name="builder">
+    ///   The builder to register the component with.
+    /// </param>
+    protected override void Load(ContainerBuilder builder)
+    {
+      Log.Info(m => m("Registering module Solrolin.Common.Application (ribbon)"));
+    }
+
+    #endregion
+  }
+}

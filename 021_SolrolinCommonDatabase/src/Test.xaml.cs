@@ -1,0 +1,10 @@
+namespace Solrolin.Common.Database
+{
+    public partial class Test
+    {
+        public Test()
+        {
+            InitializeComponent();
+        }
+    }
+}
