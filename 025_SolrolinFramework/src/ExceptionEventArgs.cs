@@ -6,13 +6,17 @@ using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Diagnostics.Contracts;
 using System.Security.Permissions;
-using Solrolin.Framework.Contracts;
 
 namespace Solrolin.Framework
 {
 	public class ExceptionEventArgs : EventArgs
 	{
 		private Exception _exception;
+
+		public ExceptionEventArgs( Exception exception )
+		{
+			Exception = exception;
+		}
 
 		public Exception Exception
 		{

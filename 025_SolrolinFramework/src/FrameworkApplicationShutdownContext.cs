@@ -7,7 +7,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.Contracts;
 using System.Linq;
-using Solrolin.Framework.Contracts;
 
 namespace Solrolin.Framework
 {

@@ -5,7 +5,6 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Diagnostics.Contracts;
-using Solrolin.Framework.Contracts;
 
 namespace Solrolin.Framework
 {

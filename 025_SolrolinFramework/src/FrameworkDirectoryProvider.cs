@@ -13,8 +13,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Diagnostics.Contracts;
 using System.IO;
 using System.Reflection;
-using Solrolin.Framework.Contracts;
-using Solrolin.Framework.Extensions;
 
 namespace Solrolin.Framework
 {

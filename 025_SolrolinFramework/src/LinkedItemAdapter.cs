@@ -8,7 +8,6 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using System.Diagnostics.Contracts;
-using Solrolin.Framework.Contracts;
 
 namespace Solrolin.Framework
 {

@@ -74,7 +74,7 @@ namespace Solrolin.Framework
 
          MemoryStream stream = new MemoryStream();
 
-         using (StreamWriter writer = new StreamWriter(stream))
+         using (StreamWriter writer = new StreamWriter(stream, new System.Text.UTF8Encoding(false), 1024, true))
          {
             // The ?? guard writes empty text rather than passing null to the writer.
             writer.Write(ResolveString(resource) ?? "");
