@@ -87,7 +87,7 @@ namespace NHibernate.BusinessObjects
             // The target's owner is marked modified too, so both collections are written on flush.
             t.SetModified();
             // Update parent to new owner.
-            bo.Parent = t.Owner;
+            ((BusinessObject)(object)bo).Parent = t.Owner;
         }
         /// <summary>
         /// The owner whose lock every change tests and which every change marks modified; it is set

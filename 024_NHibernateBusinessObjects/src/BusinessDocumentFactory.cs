@@ -18,8 +18,6 @@ using NHibernate.Tool.hbm2ddl;
 using System.IO;
 
 using NHibernate.BusinessObjects.Structure;
-using NHibernate.BusinessObjects.Events;
-using NHibernate.BusinessObjects.Templates.Runtime.V5;
 
 namespace NHibernate.BusinessObjects
 {

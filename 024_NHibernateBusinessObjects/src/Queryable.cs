@@ -57,7 +57,7 @@ namespace NHibernate.BusinessObjects
             get { return InternalQueryable.Expression; }
         }
 
-        public Type ElementType
+        public System.Type ElementType
         {
             get { return InternalQueryable.ElementType; }
         }

@@ -7,7 +7,6 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using NHibernate.BusinessObjects.Events;
 using System.IO;
 
 namespace NHibernate.BusinessObjects.Structure

@@ -4,7 +4,6 @@
  * passed to TypeMap to get the SystemType and ORMType strings.
  */
 using System;
-using NHibernate.BusinessObjects.Events;
 using System.Xml;
 using System.Collections.Generic;
 

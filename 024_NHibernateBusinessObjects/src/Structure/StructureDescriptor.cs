@@ -59,7 +59,7 @@ namespace NHibernate.BusinessObjects.Structure
 		/// </summary>
 		/// <param name="type">The type to get the TypeDescriptor for.</param>
 		/// <returns>A <c>TypeDescriptor</c> object.</returns>
-		public TypeDescriptor GetTypeDescriptor(Type type)
+		public TypeDescriptor GetTypeDescriptor(System.Type type)
 		{
 			return TypeDescriptors[type.FullName];
 		}

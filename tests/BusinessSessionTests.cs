@@ -1,0 +1,223 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Threading;
+using NHibernate.BusinessObjects;
+using Xunit;
+
+namespace Solrolin.Tests
+{
+    public class BusinessSessionTests : IClassFixture<DocumentFixture>
+    {
+        private readonly IBusinessDocument _document;
+
+        public BusinessSessionTests(DocumentFixture fixture)
+        {
+            _document = fixture.Document;
+        }
+
+        private void InSession(Action<IBusinessSession> work, BusinessSessionSettings settings = null)
+        {
+            var session = _document.OpenSession(settings ?? new BusinessSessionSettings());
+            try
+            {
+                work(session);
+            }
+            finally
+            {
+                session.Close();
+            }
+        }
+
+        private static void InTransaction(IBusinessSession session, Action work)
+        {
+            var transaction = session.BeginTransaction();
+            work();
+            transaction.Commit();
+        }
+
+        private static IFolder Folder(IBusinessSession session, string name)
+        {
+            return session.Query<IFolder>().Single(f => f.Name == name);
+        }
+
+        [Fact]
+        public void ObjectsCreatedAndCommittedAreReadBackInANewSession()
+        {
+            Guid id = Guid.Empty;
+            InSession(session =>
+            {
+                InTransaction(session, () =>
+                {
+                    var folder = session.CreateObject<IFolder>();
+                    folder.Name = "created";
+                    id = folder.Id;
+                    Assert.Equal(EBusinessObjectState.Transient | EBusinessObjectState.NeedsFlush, folder.State);
+                    session.CreateObject<IFolder>().Name = "created too";
+                });
+            });
+
+            InSession(session =>
+            {
+                var folder = Folder(session, "created");
+                Assert.Equal(id, folder.Id);
+                Assert.Equal(EBusinessObjectState.Persistent, folder.State);
+                Assert.Same(session, folder.Session);
+                Assert.Equal(new[] { "created", "created too" }, session.Query<IFolder>().Where(f => f.Name.StartsWith("created")).OrderBy(f => f.Name).Select(f => f.Name).ToArray());
+
+                session.Close();
+                Assert.Equal(EBusinessObjectState.Disconnected, folder.State);
+                Assert.Throws<BusinessException>(() => folder.Name);
+            });
+        }
+
+        [Fact]
+        public void ASessionServesOnlyItsThreadAndChangesNeedATransaction()
+        {
+            InSession(session =>
+            {
+                InTransaction(session, () => session.CreateObject<IFolder>().Name = "guarded");
+                var folder = Folder(session, "guarded");
+
+                Assert.Equal(EBusinessError.Transaction, Assert.Throws<BusinessException>(() => folder.Name = "changed").BusinessError);
+                Assert.Throws<BusinessException>(() => session.CreateObject<IFolder>());
+                Assert.Equal("guarded", folder.Name);
+
+                var transaction = session.BeginTransaction();
+                Assert.Throws<BusinessException>(() => session.BeginTransaction());
+                transaction.Commit();
+
+                Exception other = null;
+                IBusinessSession otherSession = null;
+                var thread = new Thread(() =>
+                {
+                    other = Record(() => folder.Name.ToString());
+                    otherSession = _document.CurrentSession;
+                });
+                thread.Start();
+                thread.Join();
+                Assert.IsType<BusinessException>(other);
+                Assert.Null(otherSession);
+            });
+        }
+
+        private static Exception Record(Action action)
+        {
+            try { action(); return null; } catch (Exception exception) { return exception; }
+        }
+
+        [Fact]
+        public void ChildListsCreateMoveAndRemoveNotesAndFindTheirParent()
+        {
+            InSession(session => InTransaction(session, () =>
+            {
+                var source = session.CreateObject<IFolder>();
+                source.Name = "source";
+                source.Notes.CreateNote().Text = "moved";
+                source.Notes.CreateNote().Text = "removed";
+                session.CreateObject<IFolder>().Name = "target";
+            }));
+
+            InSession(session =>
+            {
+                var source = Folder(session, "source");
+                var target = Folder(session, "target");
+                var moved = source.Notes.Single(n => n.Text == "moved");
+                Assert.Equal(source, moved.Parent);
+                Assert.Equal(source, moved.FindParent<IFolder>());
+                Assert.Throws<InvalidOperationException>(() => target.Notes.Add(moved));
+
+                InTransaction(session, () =>
+                {
+                    source.Notes.Move(moved, target.Notes);
+                    Assert.True(source.Notes.Remove(source.Notes.Single(n => n.Text == "removed")));
+                });
+            });
+
+            InSession(session =>
+            {
+                Assert.Empty(Folder(session, "source").Notes);
+                var moved = Folder(session, "target").Notes.Single();
+                Assert.Equal("moved", moved.Text);
+                Assert.Equal(Folder(session, "target"), moved.Parent);
+                Assert.DoesNotContain(session.Query<INote>(), n => n.Text == "removed");
+            });
+        }
+
+        [Fact]
+        public void DeletingAFolderDeletesItsNotes()
+        {
+            InSession(session => InTransaction(session, () =>
+            {
+                var folder = session.CreateObject<IFolder>();
+                folder.Name = "deleted";
+                folder.Notes.CreateNote().Text = "deleted with its folder";
+            }));
+
+            InSession(session =>
+            {
+                var folder = Folder(session, "deleted");
+                InTransaction(session, () => session.DeleteObject(folder));
+                Assert.Equal(EBusinessObjectState.Transient, folder.State);
+                Assert.Empty(session.Query<IFolder>().Where(f => f.Name == "deleted"));
+                Assert.Empty(session.Query<INote>().Where(n => n.Text == "deleted with its folder"));
+            });
+        }
+
+        [Fact]
+        public void ARollbackDiscardsNewObjectsAndReloadsChangedOnes()
+        {
+            InSession(session => InTransaction(session, () => session.CreateObject<IFolder>().Name = "stays"));
+
+            InSession(session =>
+            {
+                var folder = Folder(session, "stays");
+                var transaction = session.BeginTransaction();
+                var created = session.CreateObject<IFolder>();
+                created.Name = "rolled back";
+                folder.Name = "renamed";
+                Assert.Single(session.Query<IFolder>().Where(f => f.Name == "rolled back"));
+                transaction.Rollback();
+
+                Assert.Equal(EBusinessObjectState.Transient, created.State);
+                Assert.Equal("stays", folder.Name);
+                Assert.Empty(session.Query<IFolder>().Where(f => f.Name == "rolled back"));
+
+                // The reloaded folder can be changed again.
+                InTransaction(session, () => folder.Name = "stays changed");
+            }, new BusinessSessionSettings { ReloadOnRollback = true, SingleConnection = true });
+
+            InSession(session => Assert.Single(session.Query<IFolder>().Where(f => f.Name == "stays changed")));
+        }
+
+        [Fact]
+        public void ChangeNotificationsAreHeldBackUntilTheTransactionAndTheNotificationLockEnd()
+        {
+            InSession(session =>
+            {
+                InTransaction(session, () => session.CreateObject<IFolder>().Name = "watched");
+                var folder = Folder(session, "watched");
+                var properties = new List<string>();
+                var changes = new List<string>();
+                ((INotifyPropertyChanged)folder).PropertyChanged += (sender, e) => properties.Add(e.PropertyName);
+                session.BusinessObjectsChanged += (s, list) => changes.AddRange(list.Select(c => c.ChangeNotificationType + " " + c.BusinessObject.GetType().Name));
+
+                using (session.CreateNotificationLock())
+                {
+                    InTransaction(session, () =>
+                    {
+                        folder.Name = "watched once";
+                        folder.Name = "watched twice";
+                        folder.Notes.CreateNote().Text = "added";
+                    });
+                    Assert.Empty(properties);
+                    Assert.Empty(changes);
+                }
+
+                Assert.Equal(new[] { "Name" }, properties);
+                Assert.Equal(new[] { "Modified Folder", "Added Note" }, changes);
+            });
+        }
+    }
+}
