@@ -13,6 +13,8 @@ namespace Solrolin.Tests
         public static readonly string User = Setting("FIREBIRD_USER", "SYSDBA");
         public static readonly string Password = Setting("FIREBIRD_PASSWORD", "masterkey");
         public static readonly string Configuration = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "hibernate.cfg.xml");
+        public static readonly string ConnectConfiguration = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "connect.cfg.xml");
+        public static readonly string Model = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data");
         public static readonly string[] Descriptions = { Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "Folders.bo.xml") };
 
         public static string NewDatabase()

@@ -38,6 +38,8 @@ namespace Solrolin.Common.Database
             }
         }
 
+        public string ConfigurationFile { get; set; }
+
         public void Connect(string server, string database, string user, string password)
         {
             Contract.Requires<ArgumentException>(!String.IsNullOrEmpty(server));

@@ -8,6 +8,7 @@ namespace Solrolin.Common.Database
         event EventHandler Connected;
         event EventHandler Disconnected;
         string DataModelDescription { get; set; }
+        string ConfigurationFile { get; set; }
 
         void Connect(string server, string database, string user, string password);
         void Disconnect();
