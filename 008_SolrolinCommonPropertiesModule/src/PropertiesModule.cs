@@ -1,8 +1,6 @@
 using System.Windows;
 using Autofac;
 using Common.Logging;
-using Solrolin.Common.Properties.ASC.Properties;
-using Solrolin.Common.Properties.Contracts.ASC;
 using Solrolin.Framework;
 
 namespace Solrolin.Common.Properties.Module {

@@ -34,8 +34,7 @@ namespace Solrolin.Common.Properties {
         }
 
         public IPropertyContainer LoadContainer(Stream source, string name) {
-            XmlSerializer formatter = new XmlSerializer(typeof(PropertyContainer));
-            IPropertyContainer container = (IPropertyContainer)formatter.Deserialize(source);
+            IPropertyContainer container = LoadContainer(source);
             container.SaveStrategy = ESaveStrategy.Never;
 
             _containers.Add(name, new ContainerDescriptor(null, container));
@@ -49,7 +48,7 @@ namespace Solrolin.Common.Properties {
             }
 
             ESaveStrategy saveStrategy = container.SaveStrategy;
-            if(saveStrategy == ESaveStrategy.Always || (saveStrategy == ESaveStrategy.OnChange && container.IsDirty)) {
+            if(saveStrategy == ESaveStrategy.Always || (saveStrategy == ESaveStrategy.AlwaysIfDirty && container.IsDirty)) {
                 SaveProperties(container);
             }
 
@@ -83,7 +82,7 @@ namespace Solrolin.Common.Properties {
                 return;
             }
 
-            if(saveStrategy == ESaveStrategy.OnChangeThreaded || saveStrategy == ESaveStrategy.OnChange) {
+            if(saveStrategy == ESaveStrategy.ExplicitIfDirty || saveStrategy == ESaveStrategy.AlwaysIfDirty) {
                 if(container.IsDirty == false) {
                     return;
                 }

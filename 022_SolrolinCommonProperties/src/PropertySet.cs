@@ -87,9 +87,10 @@ namespace Solrolin.Common.Properties {
                 RegisterForPropertyChangedEvent(property);
                 _internalProperties.Add(name, internalProperty);
                 _properties.Add(name, property);
+                ((PropertyContainer)Container).IsDirty = true;
                 return property;
             } else {
-                IPropertySet propertySet = CreatePropertySet(name);
+                IPropertySet propertySet = _propertySets.ContainsKey(name) ? _propertySets[name] : CreatePropertySet(name);
                 return propertySet.CreateProperty<TValue>(remaining, value);
             }
         }
@@ -100,8 +101,12 @@ namespace Solrolin.Common.Properties {
             string remaining;
             SplitPath(path, out name, out remaining);
 
-            if(_propertySets.ContainsKey(name) == true) {
-                throw new ArgumentException("Property already exists.");
+            IPropertySet existing;
+            if(_propertySets.TryGetValue(name, out existing) == true) {
+                if(string.IsNullOrEmpty(remaining)) {
+                    throw new ArgumentException("Property already exists.");
+                }
+                return existing.CreatePropertySet(remaining);
             }
             PropertySet propertySet = new PropertySet(name, Container);
             _propertySets.Add(name, propertySet);
@@ -268,7 +273,7 @@ namespace Solrolin.Common.Properties {
         }
         
         private void RegisterForPropertyChangedEvent(IProperty property) {
-             property.PropertyChanged += delegate {
+             ((INotifyPropertyChanged)property).PropertyChanged += delegate {
                 ((PropertyContainer)Container).IsDirty = true;
 
                 if(PropertyChanged != null) {
