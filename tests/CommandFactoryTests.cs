@@ -1,10 +1,10 @@
 using Autofac;
 using Solrolin.Framework.Commands;
+using Solrolin.Framework.Events;
 using Xunit;
 
 namespace Solrolin.Tests
 {
-    [Collection("ServiceLocator")]
     public class CommandFactoryTests
     {
         public interface IGreetCommand : ICommand { string Text { get; } }
@@ -20,12 +20,13 @@ namespace Solrolin.Tests
         public void CreatesRegisteredCommandsByTypeAndByName()
         {
             var builder = new ContainerBuilder();
-            builder.Register<ICommandFactory>(c => new CommandFactory()).Named<ICommandFactory>("Framework.CommandFactory").SingleInstance();
             builder.Register<IGreetCommand>(c => new GreetCommand("hello"));
             builder.Register<IGreetCommand>(c => new GreetCommand("formal")).Named<IGreetCommand>("Formal");
-            ServiceLocatorCollection.Locate(builder);
+            var container = Composition.Locate(builder);
+            Assert.Same(container.ResolveNamed<IEventAggregator>("Framework.EventAggregator"), container.ResolveNamed<IEventAggregator>("Framework.EventAggregator"));
 
             var factory = CommandFactory.GetInstance();
+            Assert.IsType<CommandFactory>(factory);
             Assert.Equal("hello", factory.CreateCommand<IGreetCommand>().Text);
             Assert.Equal("formal", factory.CreateCommand<IGreetCommand>("Formal").Text);
             Assert.NotSame(factory.CreateCommand<IGreetCommand>(), factory.CreateCommand<IGreetCommand>());

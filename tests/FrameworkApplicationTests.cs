@@ -7,7 +7,6 @@ using Xunit;
 
 namespace Solrolin.Tests
 {
-    [Collection("ServiceLocator")]
     public class FrameworkApplicationTests
     {
         private class EntryCommand : IEntryPointCommand
@@ -87,10 +86,13 @@ namespace Solrolin.Tests
         [Fact]
         public void CanCloseAsksTheShutdownHandlerThatStopsAtARejection()
         {
-            var handler = new DefaultFrameworkApplicationShutdownHandler();
             var builder = new ContainerBuilder();
-            builder.RegisterInstance<IFrameworkApplicationShutdownHandler>(handler).Named<IFrameworkApplicationShutdownHandler>("Framework.DefaultApplicationShutdownHandler");
-            ServiceLocatorCollection.Locate(builder);
+            // The application maps the required shutdown handler to the framework module's default one.
+            builder.Register(c => c.ResolveNamed<IFrameworkApplicationShutdownHandler>("Framework.DefaultApplicationShutdownHandler"))
+                   .Named<IFrameworkApplicationShutdownHandler>("Framework.ApplicationShutdownHandler");
+            var container = Composition.Locate(builder);
+            var handler = container.ResolveNamed<IFrameworkApplicationShutdownHandler>("Framework.DefaultApplicationShutdownHandler");
+            Assert.IsType<DefaultFrameworkApplicationShutdownHandler>(handler);
             var application = Application(new EntryCommand());
             var log = new List<string>();
 

@@ -12,7 +12,7 @@ namespace Solrolin.Framework.WPF.SplashScreen
     /// <summary>
     /// Manages the progress of a running load process.
     /// </summary>
-    public class LoadProgress : ILoadProgress
+    public class LoadProgress : Framework.ILoadProgress
     {
         readonly object _sync = new object();
 
@@ -67,7 +67,7 @@ namespace Solrolin.Framework.WPF.SplashScreen
         /// <summary>
         /// raised if the progress changed.
         /// </summary>
-        public event ProgressChangedHandler ProgressChanged;
+        public event Framework.ProgressChangedHandler ProgressChanged;
 
         /// <summary>
         /// Starts the section.

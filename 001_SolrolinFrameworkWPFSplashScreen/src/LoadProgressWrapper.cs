@@ -10,17 +10,17 @@ using System.Windows.Threading;
 
 namespace Solrolin.Framework.WPF.SplashScreen
 {
-    internal class LoadProgressWrapper : ILoadProgress, INotifyPropertyChanged
+    internal class LoadProgressWrapper : Framework.ILoadProgress, INotifyPropertyChanged
     {
         private readonly Dispatcher _dispatcher;
-        private readonly ILoadProgress _loadProgress;
+        private readonly Framework.ILoadProgress _loadProgress;
 
         /// <summary>
         /// Dispatcher.Invoke is synchronous, so the thread that called Step or SetFull waits until
         /// the dispatcher thread has run the PropertyChanged handlers. Only Progress is announced;
         /// the other properties are never reported as changed.
         /// </summary>
-        public LoadProgressWrapper(ILoadProgress loadProgress, Dispatcher dispatcher)
+        public LoadProgressWrapper(Framework.ILoadProgress loadProgress, Dispatcher dispatcher)
         {
             _dispatcher = dispatcher;
             _loadProgress = loadProgress;
@@ -74,7 +74,7 @@ namespace Solrolin.Framework.WPF.SplashScreen
             get { return _loadProgress.MaxProgress; }
         }
 
-        public event ProgressChangedHandler ProgressChanged;
+        public event Framework.ProgressChangedHandler ProgressChanged;
 
         // implementation of INotifyPropertyChanged used for binding in the UI
         public event PropertyChangedEventHandler PropertyChanged;

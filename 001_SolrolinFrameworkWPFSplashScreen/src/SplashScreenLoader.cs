@@ -21,7 +21,7 @@ namespace Solrolin.Framework.WPF.SplashScreen
         /// Passes the progress object from the splash thread to Show; AsyncShow assigns it before
         /// the window exists, so it is set by the time the semaphore is released.
         /// </summary>
-        private static ILoadProgress s_loadProgress;
+        private static Framework.ILoadProgress s_loadProgress;
 
         private bool _shuttingDown = false;
 
@@ -38,13 +38,13 @@ namespace Solrolin.Framework.WPF.SplashScreen
         /// <summary>
         /// Gets the LoadProgress for this Loader.
         /// </summary>
-        protected ILoadProgress LoadProgress { get; private set; }
+        protected Framework.ILoadProgress LoadProgress { get; private set; }
 
         /// <summary>
         /// Shows the configured splashscreen.
         /// </summary>
         /// <returns>An ILoadProgress ready to use.</returns>
-        public static ILoadProgress Show()
+        public static Framework.ILoadProgress Show()
         {
             // Initial count 0 and maximum 1, so WaitOne blocks until the window's Loaded handler
             // releases it once.

@@ -21,7 +21,7 @@ namespace Solrolin.Framework.WPF.SplashScreen
     /// </summary>
     public interface ISplashScreen
     {
-        ILoadProgress LoadProgress { get; }
+        Framework.ILoadProgress LoadProgress { get; }
 
         void Show();
     }
@@ -45,7 +45,7 @@ namespace Solrolin.Framework.WPF.SplashScreen
         /// OnLoadProgressChanged.
         /// </summary>
         public static readonly DependencyProperty LoadProgressProperty =
-            DependencyProperty.Register("LoadProgress", typeof(ILoadProgress), typeof(WPFSplashScreen),
+            DependencyProperty.Register("LoadProgress", typeof(Framework.ILoadProgress), typeof(WPFSplashScreen),
                                         new PropertyMetadata(OnLoadProgressChanged));
 
         /// <summary>
@@ -74,9 +74,9 @@ namespace Solrolin.Framework.WPF.SplashScreen
             set { this.SetValue(ContentTypeProperty, value); }
         }
 
-        public ILoadProgress LoadProgress
+        public Framework.ILoadProgress LoadProgress
         {
-            get { return (ILoadProgress)this.GetValue(LoadProgressProperty); }
+            get { return (Framework.ILoadProgress)this.GetValue(LoadProgressProperty); }
             set { this.SetValue(LoadProgressProperty, value); }
         }
 
@@ -93,7 +93,7 @@ namespace Solrolin.Framework.WPF.SplashScreen
             this.ShowSplashScreen();
         }
 
-        ILoadProgress ISplashScreen.LoadProgress
+        Framework.ILoadProgress ISplashScreen.LoadProgress
         {
             get { return LoadProgress; }
         }
@@ -202,7 +202,7 @@ namespace Solrolin.Framework.WPF.SplashScreen
         {
             WPFSplashScreen splashscreen = (WPFSplashScreen)d;
 
-            var loadProgress = e.NewValue as ILoadProgress;
+            var loadProgress = e.NewValue as Framework.ILoadProgress;
             // The wrapper is tied to this window's dispatcher, so progress updates reach the
             // bindings on the splash thread.
             splashscreen.DataContext = new LoadProgressWrapper(loadProgress,

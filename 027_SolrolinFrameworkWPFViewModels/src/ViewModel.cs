@@ -26,6 +26,7 @@ using System.Windows.Threading;
 using Microsoft.Practices.ServiceLocation;
 using Solrolin.Framework.Commands;
 using Solrolin.Framework.WPF.Commands;
+using ICommand = System.Windows.Input.ICommand;
 
 #endregion Using Directives
 
