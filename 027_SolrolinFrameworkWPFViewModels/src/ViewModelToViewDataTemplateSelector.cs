@@ -1,6 +1,6 @@
 /*
- * Selects, for a view model shown in a content control, a data template that creates the view
- * registered for its type. A view model of a type no descriptor here names is looked up in the
+ * Selects, for a view model shown in a content control, the data template of the view registered
+ * for its type. A view model of a type no descriptor here names is looked up in the
  * selector of the owning view model's parent.
  */
 using System.Collections.Generic;
@@ -14,7 +14,6 @@ namespace Solrolin.Framework.WPF.ViewModels
     {
         private readonly IViewModel _viewModel;
         private readonly List<IViewModelDescriptor> _descriptors = new List<IViewModelDescriptor>();
-        private readonly Dictionary<IViewModelDescriptor, DataTemplate> _templates = new Dictionary<IViewModelDescriptor, DataTemplate>();
 
         public ViewModelToViewDataTemplateSelector(IViewModel viewModel)
         {
@@ -35,14 +34,7 @@ namespace Solrolin.Framework.WPF.ViewModels
                 return parent != null ? parent.DataTemplateSelector.SelectTemplate(item, container) : base.SelectTemplate(item, container);
             }
 
-            DataTemplate template;
-            if (!_templates.TryGetValue(descriptor, out template))
-            {
-                template = new DataTemplate(descriptor.ViewModelType) { VisualTree = new FrameworkElementFactory(descriptor.ViewType) };
-                template.Seal();
-                _templates.Add(descriptor, template);
-            }
-            return template;
+            return descriptor.DataTemplate;
         }
     }
 }
