@@ -51,7 +51,7 @@ namespace Solrolin.Common.Database.Module
                     .OnActivating(handler => handler.Instance.SetConnectionData(handler.Context.ResolveOptionalNamed<IConnectionDataProvider>(RequiredExtension.Database.ConnectionDataProvider)))
                 .InstancePerDependency();
             builder
-                .Register<IViewModelDescriptor>(c => new ViewModelDescriptor<IConnectionViewModel, ConnectionView>())
+                .Register<IViewModelDescriptor>(c => new ViewModelDescriptor<IConnectionViewModel, ConnectionInfoView>())
                 .Named<IViewModelDescriptor>(ProvidedExtension.Framework.WPF.Dialogs)
                 .SingleInstance();
 

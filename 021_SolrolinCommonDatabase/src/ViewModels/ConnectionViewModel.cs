@@ -165,8 +165,8 @@ namespace Solrolin.Common.Database.ViewModels
             Database = String.Empty;
             User = null;
             Password = null;
-            AuthenticationType = EAuthenticationType.Integrated;
-            ServerType = EServerType.MicrosoftSQLServerExpress;
+            AuthenticationType = EAuthenticationType.WindowsAuthentication;
+            ServerType = EServerType.SQLServer2005;
             ServerTypes = Enum.GetValues(typeof(EServerType)).Cast<EServerType>().Select(e => e).ToList();
             ServerTypesCollectionView = CollectionViewSource.GetDefaultView(ServerTypes);
             ServerTypesCollectionView.CurrentChanged += (param0, param1) => {
@@ -193,7 +193,7 @@ namespace Solrolin.Common.Database.ViewModels
             RequiresServer = false;
             RequiresUser = false;
             
-            if (serverType == EServerType.MicrosoftSQLServer || serverType == EServerType.MicrosoftSQLServerExpress)
+            if (serverType == EServerType.SQLServer2008 || serverType == EServerType.SQLServer2005)
             {
                 RequiresAuthenticationType = true;
                 RequiresDatabase = true;
@@ -210,7 +210,7 @@ namespace Solrolin.Common.Database.ViewModels
             RequiresPassword = false;
             RequiresUser = false;
             
-            if (authenticationType == EAuthenticationType.SQLServer)
+            if (authenticationType == EAuthenticationType.DatabaseAuthentication)
             {
                 RequiresPassword = true;
                 RequiresUser = true;
