@@ -219,5 +219,22 @@ namespace Solrolin.Tests
                 Assert.Equal(new[] { "Modified Folder", "Added Note" }, changes);
             });
         }
+
+        [Fact]
+        public void AFailedCommitLeavesASessionThatCanOnlyBeRolledBackAndClosed()
+        {
+            InSession(session =>
+            {
+                var transaction = session.BeginTransaction();
+                // The name is required in the database.
+                session.CreateObject<IFolder>().Name = null;
+                Assert.Equal(EBusinessError.WriteError, Assert.Throws<BusinessException>(() => transaction.Commit()).BusinessError);
+
+                Assert.Equal(EBusinessSessionState.Faulted, session.State);
+                Assert.Throws<BusinessException>(() => session.Query<IFolder>());
+                transaction.Rollback();
+            });
+            InSession(session => Assert.Empty(session.Query<IFolder>().Where(f => f.Name == null)));
+        }
     }
 }

@@ -2,7 +2,10 @@ using Autofac;
 using Solrolin.Common.Database;
 using Solrolin.Common.Database.Commands;
 using Solrolin.Common.Database.Module;
+using Solrolin.Framework;
 using Solrolin.Framework.Commands;
+using Solrolin.Framework.Module;
+using Solrolin.Framework.WPF.Resources;
 using Xunit;
 
 namespace Solrolin.Tests
@@ -20,6 +23,7 @@ namespace Solrolin.Tests
         public void TheCommandsOfTheModulesConnectTheOneDatabaseManager()
         {
             var builder = new ContainerBuilder();
+            builder.RegisterModule<FrameworkWPFModule>();
             builder.RegisterModule<DatabaseModule>();
             builder.RegisterModule<CommandModule>();
             builder.RegisterInstance(Firebird.Model).Named<string>("Database.DataModelDescription");
@@ -44,6 +48,11 @@ namespace Solrolin.Tests
 
             commands.CreateCommand<IDisconnectCommand>().Execute();
             Assert.False(manager.IsConnected);
+
+            // The module's string resources reach the localizer of the framework.
+            var localizer = container.ResolveNamed<IWPFLocalizer>("Framework.WPF.Localizer");
+            Assert.Equal("Connect to a database", localizer.GetString("Database.ConnectionDialogTitle"));
+            Assert.Throws<ResourceException>(() => localizer.GetString("Database.Unknown"));
         }
     }
 }
