@@ -150,7 +150,10 @@ namespace NHibernate.BusinessObjects
                 if (NHibernateSession.Transaction.IsActive)
                     NHibernateSession.Transaction.Rollback();
                 if (_transaction != null)
+                {
+                    ChangeHandler.ReleaseNotificationList();
                     EndTransaction(false);
+                }
             }
             finally
             {
