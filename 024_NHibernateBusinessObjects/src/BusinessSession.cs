@@ -141,8 +141,7 @@ namespace NHibernate.BusinessObjects
         {
             if (State == EBusinessSessionState.Closed)
                 return;
-            if (Thread.CurrentThread != _thread)
-                throw new BusinessException(this, EBusinessError.Session, "The business session belongs to another thread.");
+            TestOwnThread();
 
             try
             {
@@ -204,14 +203,12 @@ namespace NHibernate.BusinessObjects
 
         internal void Rollback(BusinessTransaction transaction)
         {
-            if (Thread.CurrentThread != _thread)
-                throw new BusinessException(this, EBusinessError.Session, "The business session belongs to another thread.");
+            TestOwnThread();
             TestOpen(transaction);
 
             var newObjects = BusinessObjectFactory.ReleaseNewObjectList().Concat(Cache.Values).ToList();
             var loaded = ((ISessionImplementor)NHibernateSession).PersistenceContext.EntitiesByKey.Values
                 .OfType<BusinessObject>().Union(_changed).Except(newObjects).ToList();
-            var changed = _changed.ToList();
             try
             {
                 if (NHibernateSession.Transaction.IsActive)
@@ -225,7 +222,7 @@ namespace NHibernate.BusinessObjects
 
                 foreach (var bo in loaded)
                 {
-                    if (!changed.Contains(bo))
+                    if (!_changed.Contains(bo))
                     {
                         NHibernateSession.Lock(bo, LockMode.None);
                     }
@@ -273,6 +270,11 @@ namespace NHibernate.BusinessObjects
             if (State != EBusinessSessionState.Active)
                 throw new BusinessException(this, EBusinessError.Session,
                                             State == EBusinessSessionState.Closed ? "The business session is closed." : "The business session has failed and can only be closed.");
+            TestOwnThread();
+        }
+
+        private void TestOwnThread()
+        {
             if (Thread.CurrentThread != _thread)
                 throw new BusinessException(this, EBusinessError.Session, "The business session belongs to another thread.");
         }

@@ -27,18 +27,6 @@ namespace Solrolin.Framework
       public ResourceException(string format, string resource, string baseName, string assemblyName, Exception innerException)
          : base(string.Format(CultureInfo.InvariantCulture, format, resource, baseName, assemblyName), innerException)
       {
-         Resource = resource;
-         BaseName = baseName;
-         AssemblyName = assemblyName;
       }
-
-      /// <summary> Gets the resource that failed. </summary>
-      public string Resource { get; private set; }
-
-      /// <summary> Gets the base name of the resources searched, if any. </summary>
-      public string BaseName { get; private set; }
-
-      /// <summary> Gets the name of the assembly searched, if any. </summary>
-      public string AssemblyName { get; private set; }
    }
 }
