@@ -108,6 +108,68 @@ namespace Solrolin.Tests
         }
 
         [Fact]
+        public void DeletedPropertiesAndSetsAndNewSetsAreSaved()
+        {
+            IPropertyService service = new PropertyService();
+            var container = service.LoadContainer(File("Deletions"), "Deletions");
+            container.CreateProperty("Win.Title", "Main");
+            container.CreatePropertySet("Old");
+            service.Dispose();
+
+            service = new PropertyService();
+            container = service.LoadContainer(File("Deletions"), "Deletions");
+            container.DeleteProperty("Win.Title");
+            container.DeletePropertySet("Old");
+            container.CreatePropertySet("Recent");
+            service.Dispose();
+
+            service = new PropertyService();
+            container = service.LoadContainer(File("Deletions"), "Deletions");
+            Assert.False(container.HasProperty("Win.Title"));
+            Assert.False(container.HasPropertySet("Old"));
+            Assert.True(container.HasPropertySet("Recent"));
+        }
+
+        [Fact]
+        public void ALoadedContainerIsSavedAndUnloadedUnderTheNameItIsLoadedAs()
+        {
+            IPropertyService service = new PropertyService();
+            service.LoadContainer(File("User"), "User").CreateProperty("Value", 1);
+            service.Dispose();
+            System.IO.File.Copy(File("User"), File("Backup"));
+
+            service = new PropertyService();
+            var backup = service.LoadContainer(File("Backup"), "Backup", ESaveStrategy.ExplicitIfDirty);
+            backup.GetProperty<int>("Value").Value = 2;
+            service.SaveProperties(backup);
+            var user = service.LoadContainer(File("User"), "User");
+            Assert.Equal(1, user.GetProperty<int>("Value").Value);
+            user.GetProperty<int>("Value").Value = 3;
+            using (var stream = System.IO.File.OpenRead(File("Backup")))
+                Assert.Equal("Defaults", service.LoadContainer(stream, "Defaults").Name);
+            service.Dispose();
+
+            service = new PropertyService();
+            Assert.Equal(2, service.LoadContainer(File("Backup"), "Backup").GetProperty<int>("Value").Value);
+            Assert.Equal(3, service.LoadContainer(File("User"), "User").GetProperty<int>("Value").Value);
+        }
+
+        [Fact]
+        public void StringsKeepTheirWhitespace()
+        {
+            IPropertyService service = new PropertyService();
+            var container = service.LoadContainer(File("Whitespace"), "Whitespace");
+            container.CreateProperty("Blank", "    ");
+            container.CreateProperty("Lines", "line1\r\nline2");
+            service.Dispose();
+
+            service = new PropertyService();
+            container = service.LoadContainer(File("Whitespace"), "Whitespace");
+            Assert.Equal("    ", container.GetProperty<string>("Blank").Value);
+            Assert.Equal("line1\r\nline2", container.GetProperty<string>("Lines").Value);
+        }
+
+        [Fact]
         public void TheModulesServiceSavesItsDirtyContainersWhenTheApplicationMayClose()
         {
             var shutdownHandler = new DefaultFrameworkApplicationShutdownHandler();

@@ -26,6 +26,7 @@ namespace Solrolin.Common.Properties {
             } else {
                 container = new PropertyContainer(name);
             }
+            ((PropertyContainer)container).Name = name;
             container.SaveStrategy = saveStrategy;
 
             _containers.Add(name, new ContainerDescriptor(file, container));
@@ -35,6 +36,7 @@ namespace Solrolin.Common.Properties {
 
         public IPropertyContainer LoadContainer(Stream source, string name) {
             IPropertyContainer container = LoadContainer(source);
+            ((PropertyContainer)container).Name = name;
             container.SaveStrategy = ESaveStrategy.Never;
 
             _containers.Add(name, new ContainerDescriptor(null, container));

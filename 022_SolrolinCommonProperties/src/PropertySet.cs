@@ -55,7 +55,7 @@ namespace Solrolin.Common.Properties {
 
         public string Name {
             get;
-            private set;
+            internal set;
         }
 
         public IEnumerable<IProperty> Properties {
@@ -110,6 +110,7 @@ namespace Solrolin.Common.Properties {
             }
             PropertySet propertySet = new PropertySet(name, Container);
             _propertySets.Add(name, propertySet);
+            ((PropertyContainer)Container).IsDirty = true;
 
             if(string.IsNullOrEmpty(remaining)) {
                return propertySet;
@@ -210,6 +211,7 @@ namespace Solrolin.Common.Properties {
             if(string.IsNullOrEmpty(remaining)) {
                 this._properties.Remove(name);
                 this._internalProperties.Remove(name);
+                ((PropertyContainer)Container).IsDirty = true;
                 return;
             }
 
@@ -236,6 +238,7 @@ namespace Solrolin.Common.Properties {
                 PropertySet container = (PropertySet)_propertySets[name];
                 container.Delete();
                 this._propertySets.Remove(name);
+                ((PropertyContainer)Container).IsDirty = true;
             } else {
                 set.DeletePropertySet(remaining);
             }

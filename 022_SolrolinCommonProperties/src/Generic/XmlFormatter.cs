@@ -28,13 +28,13 @@ namespace Solrolin.Common.Generic {
         }
 
         public void Serialize(Stream stream, object graph) {
-            using(XmlWriter writer = XmlWriter.Create(stream, new XmlWriterSettings { Indent = true, CloseOutput = false })) {
+            using(XmlWriter writer = XmlWriter.Create(stream, new XmlWriterSettings { Indent = true, CloseOutput = false, NewLineHandling = NewLineHandling.Entitize })) {
                 Write("Object", null, graph).WriteTo(writer);
             }
         }
 
         public object Deserialize(Stream stream) {
-            object graph = Read(XDocument.Load(stream).Root);
+            object graph = Read(XDocument.Load(stream, LoadOptions.PreserveWhitespace).Root);
             if(_type.IsInstanceOfType(graph) == false) {
                 throw new SerializationException(string.Format("The stored object is not a '{0}'.", _type.FullName));
             }
