@@ -109,5 +109,17 @@ namespace Solrolin.Tests
             Assert.False(application.CanClose());
             Assert.Equal(new[] { "first", "second", "third" }, log);
         }
+
+        [Fact]
+        public void AShutdownHandlerSetOnTheApplicationDecidesCanClose()
+        {
+            var handler = new DefaultFrameworkApplicationShutdownHandler();
+            handler.ShutdownRequest += (sender, e) => e.Reject(new Answer(new List<string>(), "busy"));
+            var application = Application(new EntryCommand());
+            application.ApplicationShutdownHandler = handler;
+
+            Assert.Same(handler, application.ApplicationShutdownHandler);
+            Assert.False(application.CanClose());
+        }
     }
 }

@@ -37,6 +37,7 @@ namespace Solrolin.Tests
             Assert.Throws<ResourceException>(() => ResourceResolver.ResolveObject("{res:ProductName, Solrolin.Tests.TestResources, No.Such.Assembly}"));
             // A token no resolver answers to.
             Assert.Throws<ResourceException>(() => ResourceResolver.ResolveObject("{xyz:ProductName}"));
+            Assert.Contains("stream resource '{xyz:a}'", Assert.Throws<ResourceException>(() => ResourceResolver.ResolveStream("{xyz:a}")).Message);
         }
 
         [Fact]

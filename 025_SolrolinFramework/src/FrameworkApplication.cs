@@ -4,8 +4,8 @@
  * ExecFramework and ExitFramework run in sequence, with ExitFramework in a finally block. In any
  * other mode the exit step is deferred to the AppDomain's DomainUnload event instead.
  * AddExceptionHandler, RemoveExceptionHandler and SetLoadProgress return the instance for chaining
- * and must be called before Run to take effect. CanClose delegates to a shutdown handler looked up
- * from the service locator.
+ * and must be called before Run to take effect. CanClose delegates to the shutdown handler set on
+ * the application or, without one, to one looked up from the service locator.
  */
 using System;
 using System.Diagnostics.Contracts;
@@ -146,13 +146,13 @@ namespace Solrolin.Framework {
             get {
                 Contract.Ensures( Contract.Result<IFrameworkApplicationShutdownHandler>() != null );
 
-                // Tries the name "Framework.ApplicationShutdownHandler" first and falls back to
+                // A handler set on the application is the one returned. Without one, tries the name
+                // "Framework.ApplicationShutdownHandler" first and falls back to
                 // "Framework.DefaultApplicationShutdownHandler" only when the first lookup yields
                 // null. The lookup runs on every read.
-                _shutdownHandler    = ServiceLocator.Current.GetInstance<IFrameworkApplicationShutdownHandler>( "Framework.ApplicationShutdownHandler" ) ??
+                IFrameworkApplicationShutdownHandler result = _shutdownHandler ??
+                    ServiceLocator.Current.GetInstance<IFrameworkApplicationShutdownHandler>( "Framework.ApplicationShutdownHandler" ) ??
                     ServiceLocator.Current.GetInstance<IFrameworkApplicationShutdownHandler>( "Framework.DefaultApplicationShutdownHandler" );
-
-                IFrameworkApplicationShutdownHandler result = _shutdownHandler;
                 return result;
             }
             set {

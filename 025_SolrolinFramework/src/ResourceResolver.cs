@@ -74,7 +74,7 @@ namespace Solrolin.Framework
 				throw new ResourceException(Messages.ResourceResolver_FailedToResolve_Stream, resource, exception);
 			}
 
-			throw new ResourceException(Messages.ResourceResolver_FailedToResolve_Object, resource);
+			throw new ResourceException(Messages.ResourceResolver_FailedToResolve_Stream, resource);
 		}
 
 		public static Stream ResolveStream(string resource, string baseName, string assemblyName)
