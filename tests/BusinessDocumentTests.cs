@@ -61,6 +61,21 @@ namespace Solrolin.Tests
         }
 
         [Fact]
+        public void CloseEndsTheSessionOfTheCallingThread()
+        {
+            var document = BusinessDocumentFactory.CreateDocument(Firebird.Server, Firebird.NewDatabase(), null, Firebird.User, Firebird.Password, Firebird.Descriptions, Firebird.Configuration);
+            document.Open();
+            var session = document.OpenSession();
+            document.Close();
+            Assert.Equal(EBusinessSessionState.Closed, session.State);
+
+            document.Open();
+            document.OpenSession();
+            document.Delete();
+            Assert.False(document.Exists);
+        }
+
+        [Fact]
         public void SchemaIsClearedResetAndInitializedOnlyWhileClosed()
         {
             var database = Firebird.NewDatabase();

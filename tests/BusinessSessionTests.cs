@@ -192,6 +192,117 @@ namespace Solrolin.Tests
         }
 
         [Fact]
+        public void DeletingANoteClearsTheReferencesToIt()
+        {
+            InSession(session => InTransaction(session, () =>
+            {
+                var folder = session.CreateObject<IFolder>();
+                folder.Name = "references";
+                var referred = folder.Notes.CreateNote();
+                referred.Text = "referred";
+                foreach (var text in new[] { "first reference", "second reference" })
+                {
+                    var note = folder.Notes.CreateNote();
+                    note.Text = text;
+                    note.SeeAlso = referred;
+                }
+            }));
+
+            InSession(session => InTransaction(session, () => session.DeleteObject(session.Query<INote>().Single(n => n.Text == "referred"))));
+
+            InSession(session =>
+            {
+                var notes = Folder(session, "references").Notes.ToList();
+                Assert.Equal(2, notes.Count);
+                Assert.All(notes, note => Assert.Null(note.SeeAlso));
+            });
+        }
+
+        [Fact]
+        public void AnObjectCreatedAndDeletedInOneTransactionIsNotStored()
+        {
+            InSession(session => InTransaction(session, () =>
+            {
+                var folder = session.CreateObject<IFolder>();
+                folder.Name = "temporary";
+                session.DeleteObject(folder);
+            }));
+
+            InSession(session => Assert.Empty(session.Query<IFolder>().Where(f => f.Name == "temporary")));
+        }
+
+        [Fact]
+        public void AfterARollbackWithTheDefaultSettingsLaterChangesAreSavedAndParentsReadAgain()
+        {
+            InSession(session => InTransaction(session, () =>
+            {
+                var folder = session.CreateObject<IFolder>();
+                folder.Name = "before rollback";
+                folder.Notes.CreateNote().Text = "not moved";
+                session.CreateObject<IFolder>().Name = "move target";
+            }));
+
+            InSession(session =>
+            {
+                var folder = Folder(session, "before rollback");
+                var target = Folder(session, "move target");
+                var note = folder.Notes.Single();
+                Assert.Equal(folder, note.Parent);
+
+                var transaction = session.BeginTransaction();
+                note.Text = "rolled back";
+                folder.Notes.Move(note, target.Notes);
+                Assert.Equal(target, note.Parent);
+                transaction.Rollback();
+
+                Assert.Equal(folder, note.Parent);
+                InTransaction(session, () => note.Text = "after rollback");
+            });
+
+            InSession(session => Assert.Equal(Folder(session, "before rollback"), session.Query<INote>().Single(n => n.Text == "after rollback").Parent));
+        }
+
+        [Fact]
+        public void SessionsOpenAndCloseOnSeveralThreads()
+        {
+            var failures = new List<Exception>();
+            var threads = Enumerable.Range(0, 8).Select(i => new Thread(() =>
+            {
+                var failure = Record(() =>
+                {
+                    for (var n = 0; n < 200; n++)
+                        InSession(session => session.CreateNotificationLock().Dispose());
+                    InSession(session => InTransaction(session, () => session.CreateObject<IFolder>().Name = "thread " + i));
+                });
+                if (failure != null)
+                    lock (failures) failures.Add(failure);
+            }) { IsBackground = true }).ToList();
+            threads.ForEach(thread => thread.Start());
+            // A corrupted dictionary may hang a thread.
+            Assert.All(threads, thread => Assert.True(thread.Join(TimeSpan.FromSeconds(30))));
+
+            Assert.Empty(failures);
+            InSession(session => Assert.Equal(8, session.Query<IFolder>().Count(f => f.Name.StartsWith("thread "))));
+        }
+
+        [Fact]
+        public void AReloadNotifiesItsChangeWhenItRuns()
+        {
+            InSession(session =>
+            {
+                InTransaction(session, () => session.CreateObject<IFolder>().Name = "reloaded");
+                var folder = Folder(session, "reloaded");
+                var changes = new List<string>();
+                session.BusinessObjectsChanged += (s, list) => changes.AddRange(list.Select(c => c.ChangeNotificationType + " " + c.BusinessObject.GetType().Name));
+
+                folder.Reload(true);
+                Assert.Empty(changes);
+                folder.Reload(false);
+                Assert.Equal(new[] { "Modified Folder" }, changes);
+            });
+        }
+
+        [Fact]
         public void ChangeNotificationsAreHeldBackUntilTheTransactionAndTheNotificationLockEnd()
         {
             InSession(session =>

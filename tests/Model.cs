@@ -5,12 +5,8 @@
  */
 using System;
 using System.ComponentModel;
-using System.Data;
 using Iesi.Collections.Generic;
-using NHibernate;
 using NHibernate.BusinessObjects;
-using NHibernate.SqlTypes;
-using NHibernate.UserTypes;
 
 namespace Solrolin.Tests
 {
@@ -23,6 +19,7 @@ namespace Solrolin.Tests
     public interface INote : IBusinessObject<Guid>
     {
         string Text { get; set; }
+        INote SeeAlso { get; set; }
     }
 
     public interface INoteCollection : IBusinessCollection<INote>
@@ -57,6 +54,7 @@ namespace Solrolin.Tests
     public class Note : BusinessObject<Guid>, INote
     {
         private string _text;
+        private INote _seeAlso;
 
         protected Note() { }
 
@@ -67,6 +65,12 @@ namespace Solrolin.Tests
             get { TestSession(); return _text; }
             set { TestObjectLock(); SetModified(); _text = value; NotifyPropertyChanged("Text"); }
         }
+
+        public INote SeeAlso
+        {
+            get { TestSession(); return _seeAlso; }
+            set { TestObjectLock(); SetModified(); CheckNewReference(value); _seeAlso = value; NotifyPropertyChanged("SeeAlso"); }
+        }
     }
 
     public class NoteCollection : BusinessCollection<INote>, INoteCollection
@@ -76,30 +80,4 @@ namespace Solrolin.Tests
         public INote CreateNote() { return CreateObject<INote>(); }
     }
 
-    /// <summary>
-    /// Stores a Guid id as its braced text, the form in which QueryFactory binds ids to its queries.
-    /// </summary>
-    public class BracedGuidType : IUserType
-    {
-        public SqlType[] SqlTypes { get { return new SqlType[] { new StringSqlType(38) }; } }
-        public Type ReturnedType { get { return typeof(Guid); } }
-        public bool IsMutable { get { return false; } }
-        public new bool Equals(object x, object y) { return object.Equals(x, y); }
-        public int GetHashCode(object x) { return x.GetHashCode(); }
-        public object DeepCopy(object value) { return value; }
-        public object Replace(object original, object target, object owner) { return original; }
-        public object Assemble(object cached, object owner) { return cached; }
-        public object Disassemble(object value) { return value; }
-
-        public object NullSafeGet(IDataReader rs, string[] names, object owner)
-        {
-            var text = (string)NHibernateUtil.String.NullSafeGet(rs, names[0]);
-            return text == null ? null : (object)new Guid(text);
-        }
-
-        public void NullSafeSet(IDbCommand cmd, object value, int index)
-        {
-            ((IDataParameter)cmd.Parameters[index]).Value = value == null ? DBNull.Value : value is Guid ? ((Guid)value).ToString("B") : value;
-        }
-    }
 }

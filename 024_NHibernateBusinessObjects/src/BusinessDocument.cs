@@ -553,8 +553,13 @@ namespace NHibernate.BusinessObjects
             }
         }
 
-        private static void CloseSessions ()
+        private void CloseSessions ()
         {
+            // The document holds the session of the calling thread; closing it removes it.
+            if (CurrentThreadSession != null)
+            {
+                CurrentThreadSession.Close();
+            }
         }
 
         private void CreateSchema()

@@ -14,6 +14,7 @@ using System.Threading;
 using NHibernate.BusinessObjects.Locking;
 using NHibernate.BusinessObjects.Notification;
 using NHibernate.BusinessObjects.Structure;
+using NHibernate.Collection;
 using NHibernate.Engine;
 using NHibernate.Linq;
 using NHibernate.Type;
@@ -222,23 +223,35 @@ namespace NHibernate.BusinessObjects
 
                 foreach (var bo in loaded)
                 {
-                    if (!_changed.Contains(bo))
-                    {
-                        NHibernateSession.Lock(bo, LockMode.None);
-                    }
-                    else if (_settings.ReloadOnRollback)
+                    // A parent is read again, as a move may have been rolled back.
+                    bo.Parent = null;
+                    if (_changed.Contains(bo) && (_settings.ReloadOnRollback || HasChangedCollection(bo)))
                     {
                         // Reading an object back reports it as modified.
                         NHibernateSession.Refresh(bo);
                         bo.State = EBusinessObjectState.Persistent;
                     }
-                    // Otherwise a changed object keeps its values and is no longer connected to the database.
+                    else
+                    {
+                        // Otherwise a changed object keeps its values, from which later changes are saved.
+                        NHibernateSession.Lock(bo, LockMode.None);
+                    }
                 }
             }
             finally
             {
                 EndTransaction(false);
             }
+        }
+
+        /// <summary>
+        /// A changed child or reference list cannot be taken back as it is, so its owner is read again.
+        /// </summary>
+        private bool HasChangedCollection(BusinessObject bo)
+        {
+            var implementor = (ISessionImplementor)NHibernateSession;
+            return implementor.GetEntityPersister(null, bo).GetPropertyValues(bo, EntityMode.Poco)
+                .OfType<IPersistentCollection>().Any(collection => collection.IsDirty);
         }
 
         private void EndTransaction(bool committed)
@@ -317,7 +330,9 @@ namespace NHibernate.BusinessObjects
                 ChangeHandler.Enabled = false;
             try
             {
-                NHibernateSession.Refresh(bo);
+                // The handler sends the change notification when the lock ends.
+                using (ChangeHandler.CreateNotificationLock())
+                    NHibernateSession.Refresh(bo);
                 bo.State &= ~EBusinessObjectState.NeedsRefresh;
             }
             finally
@@ -361,6 +376,8 @@ namespace NHibernate.BusinessObjects
         internal void SetDeleted(IBusinessObject bo)
         {
             Track(bo);
+            // An object created in this transaction is no longer saved by the flush.
+            BusinessObjectFactory.RemoveOnRollback(bo);
             Cache.Remove(bo.Key);
             ChangeHandler.OnDelete(bo);
         }

@@ -3,10 +3,9 @@
  * given business object, using the type descriptors read from the XML descriptions. Reverse-link
  * queries search types whose references or reference lists target the object's type. Parent
  * queries search types whose children or child lists target it. Each pair of entry methods joins a
- * single-value set and a list set. Every query has one :id parameter, bound to the object's key
- * through StringFromId, and no state is kept between calls.
+ * single-value set and a list set. Every query has one :id parameter, bound to the Id of the
+ * object's key, and no state is kept between calls.
  */
-using System;
 using System.Collections.Generic;
 using System.Linq;
 using NHibernate.BusinessObjects.Structure;
@@ -92,7 +91,7 @@ namespace NHibernate.BusinessObjects
 					"from {0} where {1}Id = :id",
                     association.referencingDescriptor.Name,
                     association.reference.Name ) )
-                    .SetParameter( "id", StringFromId( bo ) );
+                    .SetParameter( "id", bo.Key.Id );
                 queries.Add( query );
             }
             return queries;
@@ -140,7 +139,7 @@ namespace NHibernate.BusinessObjects
                     string.Format(
                     "select {1} from {0} {1} left join {1}.{2} {3} where {3}.Id = :id",
                     entity, entityLower, type, typeLower ) )
-                    .SetParameter( "id", StringFromId( bo ) );
+                    .SetParameter( "id", bo.Key.Id );
                 queries.Add( query );
             }
             return queries;
@@ -216,7 +215,7 @@ namespace NHibernate.BusinessObjects
 					"from {0} where {1} = :id",
                     parent.parentDescriptor.Name,
                     parent.parent.MappingName ) )
-                    .SetParameter( "id", StringFromId( bo ) );
+                    .SetParameter( "id", bo.Key.Id );
                 queries.Add( query );
             }
             return queries;
@@ -262,30 +261,10 @@ namespace NHibernate.BusinessObjects
                     string.Format(
                     "select {1} from {0} {1} left join {1}.{2} {3} where {3}.Id = :id",
                     entity, entityLower, type, typeLower ) )
-                    .SetParameter( "id", StringFromId( bo ) );
+                    .SetParameter( "id", bo.Key.Id );
                 queries.Add( query );
             }
             return queries;
-        }
-        #endregion
-        #region Internal
-
-        /// <summary>
-        /// Turns the object's key into the string bound to every :id parameter, so all queries
-        /// compare ids as text in one fixed format.
-        /// </summary>
-        private static string StringFromId( IBusinessObject bo )
-        {
-            var id = bo.Key.Id;
-            if( id is Guid )
-            {
-                // The "B" format writes the Guid as 32 hex digits in hyphenated groups wrapped in
-                // braces, so the parameter matches only ids held in that same braced text.
-                return ((Guid)id).ToString( "B" );
-            }
-            // Any other key type uses its own ToString; for example, an Int32 key of 42 becomes
-            // "42".
-            return id.ToString( );
         }
         #endregion
     }

@@ -10,6 +10,9 @@ namespace NHibernate.BusinessObjects.Notification
     {
         private Dictionary<IBusinessSession, BusinessObjectChangeHandler> ChangeHandlers { get; set; }
 
+        // Sessions of several threads open and close through the one dictionary.
+        private readonly object _changeHandlersLock = new object();
+
         private BusinessDocument Document { get; set; }
 
         public void Initialize(Configuration configuration, BusinessDocument document)
@@ -31,9 +34,10 @@ namespace NHibernate.BusinessObjects.Notification
 
         private void AddSession(IBusinessSession session)
         {
-            ChangeHandlers.Add(session, new BusinessObjectChangeHandler((BusinessSession)session));
+            lock (_changeHandlersLock)
+                ChangeHandlers.Add(session, new BusinessObjectChangeHandler((BusinessSession)session));
 
-            session.BusinessSessionClosed += p => ChangeHandlers.Remove(session);
+            session.BusinessSessionClosed += p => { lock (_changeHandlersLock) ChangeHandlers.Remove(session); };
         }
 
         private void RegisterEventListener(Configuration configuration)
@@ -77,7 +81,8 @@ namespace NHibernate.BusinessObjects.Notification
         public BusinessObjectChangeHandler GetChangeHandler(IBusinessSession session)
         {
             BusinessObjectChangeHandler changeHandler;
-            ChangeHandlers.TryGetValue(session, out changeHandler);
+            lock (_changeHandlersLock)
+                ChangeHandlers.TryGetValue(session, out changeHandler);
             return changeHandler;
         }
     }
