@@ -21,7 +21,7 @@ namespace NHibernate.BusinessObjects.Listener
         {
             BusinessSession session = (BusinessSession)Document.CurrentSession;
 
-            if (@event.Session.Equals(session.NHibernateSession))
+            if (session != null && @event.Session.Equals(session.NHibernateSession))
             {
                 if (session.BeginInternalTransaction())
                 {

@@ -39,8 +39,8 @@ namespace NHibernate.BusinessObjects.Listener
             // session the document holds at that moment.
             BusinessSession session = (BusinessSession)Document.CurrentSession;
 
-            // We only intercept flush calls from our session...
-            if (@event.Session.Equals(session.NHibernateSession))
+            // We only intercept flush calls from our session; a thread without one has none.
+            if (session != null && @event.Session.Equals(session.NHibernateSession))
             {
                 // When BeginInternalTransaction returns false nothing is flushed, not even by the
                 // base flush.

@@ -55,6 +55,8 @@ namespace NHibernate.BusinessObjects.Locking
                             }
                             catch (StaleObjectStateException)
                             {
+                                // The stale row leaves the session, so that the query below reads the current one.
+                                lockSession.Evict(lockItem);
                                 lockItem = null;
                             }
                         }
