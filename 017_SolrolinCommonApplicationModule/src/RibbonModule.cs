@@ -1,5 +1,6 @@
 namespace Solrolin.Common.Application.Module
 {
+  using System.Collections.Generic;
   using System.Windows;
 
   using Autofac;
@@ -43,8 +44,40 @@ namespace Solrolin.Common.Application.Module
     protected override void Load(ContainerBuilder builder)
     {
       Log.Info(m => m("Registering module Solrolin.Common.Application (ribbon)"));
+
+      Log.Debug(m => m("  Register ribbon view-model type."));
+      builder.Register(c => new ViewModelDescriptor<IRibbonViewModel, RibbonView>())
+        .Named<IViewModelDescriptor>(ProvidedExtension.Application.Ribbon.RibbonViewModelDescriptor).SingleInstance();
+
+      Log.Debug(m => m("  Register ribbon view-model with the tabs of the modules."));
+      builder.Register<IRibbonViewModel>(c => new RibbonViewModel())
+        .OnActivating(handler => handler.Instance.RegisterRibbonTabs(handler.Context.ResolveNamed<IEnumerable<IRibbonTabDescriptor>>(OptionalExtension.Application.Ribbon.Tabs)))
+        .Named<IRibbonViewModel>(ProvidedExtension.Application.Ribbon.RibbonViewModel).SingleInstance();
     }
 
     #endregion
+  }
+
+  internal static class OptionalExtension
+  {
+    internal static class Application
+    {
+      internal static class Ribbon
+      {
+        public static string Tabs = "Application.Ribbon.Tabs";
+      }
+    }
+  }
+
+  internal static class ProvidedExtension
+  {
+    internal static class Application
+    {
+      internal static class Ribbon
+      {
+        public static string RibbonViewModel = "Application.Ribbon.RibbonViewModel";
+        public static string RibbonViewModelDescriptor = "Application.Ribbon.RibbonViewModelDescriptor";
+      }
+    }
   }
 }
