@@ -88,7 +88,7 @@ namespace Solrolin.Framework {
         }
 
         public bool CanClose() {
-            // Each call resolves the shutdown handler again through the property below.
+            // Each call reads the shutdown handler through the property below.
             return ApplicationShutdownHandler.CanClose();
         }
 
