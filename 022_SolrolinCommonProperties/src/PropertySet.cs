@@ -87,7 +87,7 @@ namespace Solrolin.Common.Properties {
                 RegisterForPropertyChangedEvent(property);
                 _internalProperties.Add(name, internalProperty);
                 _properties.Add(name, property);
-                ((PropertyContainer)Container).IsDirty = true;
+                MarkContainerDirty();
                 return property;
             } else {
                 IPropertySet propertySet = _propertySets.ContainsKey(name) ? _propertySets[name] : CreatePropertySet(name);
@@ -110,7 +110,7 @@ namespace Solrolin.Common.Properties {
             }
             PropertySet propertySet = new PropertySet(name, Container);
             _propertySets.Add(name, propertySet);
-            ((PropertyContainer)Container).IsDirty = true;
+            MarkContainerDirty();
 
             if(string.IsNullOrEmpty(remaining)) {
                return propertySet;
@@ -211,7 +211,7 @@ namespace Solrolin.Common.Properties {
             if(string.IsNullOrEmpty(remaining)) {
                 this._properties.Remove(name);
                 this._internalProperties.Remove(name);
-                ((PropertyContainer)Container).IsDirty = true;
+                MarkContainerDirty();
                 return;
             }
 
@@ -238,7 +238,7 @@ namespace Solrolin.Common.Properties {
                 PropertySet container = (PropertySet)_propertySets[name];
                 container.Delete();
                 this._propertySets.Remove(name);
-                ((PropertyContainer)Container).IsDirty = true;
+                MarkContainerDirty();
             } else {
                 set.DeletePropertySet(remaining);
             }
@@ -269,6 +269,10 @@ namespace Solrolin.Common.Properties {
             this._deleted = true;
         }
 
+        private void MarkContainerDirty() {
+            ((PropertyContainer)Container).IsDirty = true;
+        }
+
         private void CheckDeleted() {
             if(_deleted == true) {
                 throw new Exception("Property set has been deleted.");
@@ -277,7 +281,7 @@ namespace Solrolin.Common.Properties {
         
         private void RegisterForPropertyChangedEvent(IProperty property) {
              ((INotifyPropertyChanged)property).PropertyChanged += delegate {
-                ((PropertyContainer)Container).IsDirty = true;
+                MarkContainerDirty();
 
                 if(PropertyChanged != null) {
                     PropertyChanged(this, new PropertyChangedEventArgs(property.Name));

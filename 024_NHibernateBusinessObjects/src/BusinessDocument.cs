@@ -556,9 +556,10 @@ namespace NHibernate.BusinessObjects
         private void CloseSessions ()
         {
             // The document holds the session of the calling thread; closing it removes it.
-            if (CurrentThreadSession != null)
+            IBusinessSession session = CurrentThreadSession;
+            if (session != null)
             {
-                CurrentThreadSession.Close();
+                session.Close();
             }
         }
 
