@@ -89,6 +89,10 @@ namespace Solrolin.Tests
             try
             {
                 var folder = CreateFolder(session, "locked");
+                var source = CreateFolder(session, "unlocked");
+                var create = session.BeginTransaction();
+                var note = source.Notes.CreateNote();
+                create.Commit();
 
                 Assert.Equal(ELockingState.Unlocked, folder.GetLockInfo().State);
                 var own = folder.AcquireLock(false);
@@ -99,8 +103,13 @@ namespace Solrolin.Tests
                 Assert.Equal(ELockingState.Locked, folder.AcquireLock(false).Info.State);
 
                 GiveLockTo(folder, "elsewhere:someone");
+                var target = CreateFolder(session, "locked elsewhere");
+                target.AcquireLock(false);
+                GiveLockTo(target, "elsewhere:someone");
                 var transaction = session.BeginTransaction();
                 Assert.Equal(EBusinessError.AccessDenied, Assert.Throws<BusinessException>(() => folder.Name = "refused").BusinessError);
+                Assert.Equal(EBusinessError.AccessDenied, Assert.Throws<BusinessException>(() => source.Notes.Move(note, target.Notes)).BusinessError);
+                Assert.Contains(note, source.Notes);
                 transaction.Rollback();
 
                 info = folder.GetLockInfo();

@@ -53,6 +53,7 @@ namespace Solrolin.Tests
                     var folder = session.CreateObject<IFolder>();
                     folder.Name = "created";
                     id = folder.Id;
+                    Assert.Equal(TimeSpan.FromDays(1), folder.Retention);
                     Assert.Equal(EBusinessObjectState.Transient | EBusinessObjectState.NeedsFlush, folder.State);
                     session.CreateObject<IFolder>().Name = "created too";
                 });
@@ -62,6 +63,7 @@ namespace Solrolin.Tests
             {
                 var folder = Folder(session, "created");
                 Assert.Equal(id, folder.Id);
+                Assert.Equal(TimeSpan.FromDays(1), folder.Retention);
                 Assert.Equal(EBusinessObjectState.Persistent, folder.State);
                 Assert.Same(session, folder.Session);
                 Assert.Equal(new[] { "created", "created too" }, session.Query<IFolder>().Where(f => f.Name.StartsWith("created")).OrderBy(f => f.Name).Select(f => f.Name).ToArray());
@@ -130,6 +132,9 @@ namespace Solrolin.Tests
 
                 InTransaction(session, () =>
                 {
+                    // A target of another element type is refused before the note leaves its list.
+                    var otherType = new BusinessCollection<IBusinessObject>(target, () => new Iesi.Collections.Generic.HashedSet<IBusinessObject>(), () => session);
+                    Assert.Throws<BusinessException>(() => source.Notes.Move(moved, otherType));
                     source.Notes.Move(moved, target.Notes);
                     Assert.True(source.Notes.Remove(source.Notes.Single(n => n.Text == "removed")));
                 });
@@ -153,6 +158,7 @@ namespace Solrolin.Tests
                 var folder = session.CreateObject<IFolder>();
                 folder.Name = "deleted";
                 folder.Notes.CreateNote().Text = "deleted with its folder";
+                folder.Cover = session.CreateObject<ICover>();
             }));
 
             InSession(session =>
@@ -162,6 +168,9 @@ namespace Solrolin.Tests
                 Assert.Equal(EBusinessObjectState.Transient, folder.State);
                 Assert.Empty(session.Query<IFolder>().Where(f => f.Name == "deleted"));
                 Assert.Empty(session.Query<INote>().Where(n => n.Text == "deleted with its folder"));
+                // The cover was loaded lazily; its stamp goes with it.
+                Assert.Empty(session.Query<ICover>());
+                Assert.Empty(session.Query<IStamp>());
             });
         }
 

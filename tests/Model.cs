@@ -13,7 +13,18 @@ namespace Solrolin.Tests
     public interface IFolder : IBusinessObject<Guid>
     {
         string Name { get; set; }
+        TimeSpan Retention { get; }
         INoteCollection Notes { get; }
+        ICover Cover { get; set; }
+    }
+
+    public interface ICover : IBusinessObject<Guid>
+    {
+        IStamp Stamp { get; }
+    }
+
+    public interface IStamp : IBusinessObject<Guid>
+    {
     }
 
     public interface INote : IBusinessObject<Guid>
@@ -30,7 +41,9 @@ namespace Solrolin.Tests
     public class Folder : BusinessObject<Guid>, IFolder, INotifyPropertyChanged
     {
         private string _name;
+        private TimeSpan _retention;
         private ISet<INote> _notes = new HashedSet<INote>();
+        private ICover _cover;
 
         protected Folder() { }
 
@@ -40,6 +53,17 @@ namespace Solrolin.Tests
         {
             get { TestSession(); return _name; }
             set { TestObjectLock(); SetModified(); _name = value; NotifyPropertyChanged("Name"); }
+        }
+
+        public TimeSpan Retention
+        {
+            get { TestSession(); return _retention; }
+        }
+
+        public ICover Cover
+        {
+            get { TestSession(); return _cover; }
+            set { TestObjectLock(); SetModified(); _cover = value; NotifyPropertyChanged("Cover"); }
         }
 
         INoteCollection IFolder.Notes { get { return InternalNotes; } }
@@ -71,6 +95,28 @@ namespace Solrolin.Tests
             get { TestSession(); return _seeAlso; }
             set { TestObjectLock(); SetModified(); CheckNewReference(value); _seeAlso = value; NotifyPropertyChanged("SeeAlso"); }
         }
+    }
+
+    public class Cover : BusinessObject<Guid>, ICover
+    {
+        private IStamp _stamp;
+
+        protected Cover() { }
+
+        protected Cover(Guid id) : base(id) { }
+
+        public IStamp Stamp
+        {
+            get { TestSession(); return _stamp; }
+            protected set { _stamp = value; }
+        }
+    }
+
+    public class Stamp : BusinessObject<Guid>, IStamp
+    {
+        protected Stamp() { }
+
+        protected Stamp(Guid id) : base(id) { }
     }
 
     public class NoteCollection : BusinessCollection<INote>, INoteCollection

@@ -3,8 +3,9 @@
  * and every change goes through the owner's record lock. The set is fetched through a delegate on
  * each access rather than cached, and the InternalSet getter runs the session test on the current
  * set before it hands out the delegate. Clear, Remove, Move and CreateObject first test the
- * owner's lock, then change the set, then mark the owner modified so the collection is written on
- * flush. Direct Add is refused, so new children only arrive through CreateObject.
+ * owner's lock (Move the target owner's too), then change the set, then mark the owner modified so
+ * the collection is written on flush. Direct Add is refused, so new children only arrive through
+ * CreateObject.
  */
 using System;
 using System.Collections.Generic;
@@ -72,17 +73,19 @@ namespace NHibernate.BusinessObjects
                 throw new BusinessException
                     (Session(), EBusinessError.Session, "Business object cannot be moved. It is not a contained in the current child list.");
 
-            // Only this owner's lock is tested here; the target owner's lock is not.
+            // The target must be a collection of this type; it is checked before anything changes.
+            BusinessCollection<TBO> t = target as BusinessCollection<TBO>;
+            if (t == null)
+                throw new BusinessException(Session(), EBusinessError.Session, "Business object cannot be moved. Wrong type of target list.");
+
+            // Both owners change, so both owners' locks are tested.
             TestObjectLock();
+            t.TestObjectLock();
 
             // Remove from child list.
             InternalSet().Remove(bo);
             SetModified();
             // Add in new list.
-            BusinessCollection<TBO> t = (BusinessCollection<TBO>)target;
-            // The cast requires the target to be a BusinessCollection<TBO>; any other
-            // implementation of the interface throws InvalidCastException at this point, after the
-            // object has already left this set.
             t.InternalSet().Add(bo);
             // The target's owner is marked modified too, so both collections are written on flush.
             t.SetModified();

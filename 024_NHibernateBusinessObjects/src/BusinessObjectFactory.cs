@@ -56,9 +56,15 @@ namespace NHibernate.BusinessObjects
       FlushMode fm = session.FlushMode;
 
       session.FlushMode = FlushMode.Never;
-      CleanObject(bo);
-      UpdateFlushTable(bo);
-      session.FlushMode = fm;
+      try
+      {
+        CleanObject(bo);
+        UpdateFlushTable(bo);
+      }
+      finally
+      {
+        session.FlushMode = fm;
+      }
       }
 
     #endregion
@@ -144,7 +150,7 @@ namespace NHibernate.BusinessObjects
 
       internal void RemoveOnRollback(IBusinessObject bo)
       {
-      NewObjects.Remove((BusinessObject) bo);
+      NewObjects.Remove(CastToBusinessObject(bo));
       }
 
       #endregion
@@ -327,7 +333,7 @@ namespace NHibernate.BusinessObjects
         if (targetType == typeof (string))
           return value;
 
-        if (targetType.IsValueType && !targetType.Equals(typeof (DateTime)) && !targetType.Equals(typeof (Guid)))
+        if (targetType.IsValueType && !targetType.Equals(typeof (DateTime)) && !targetType.Equals(typeof (Guid)) && !targetType.Equals(typeof (TimeSpan)))
         {
           if (targetType == typeof(byte[]))
             return new byte[] {};
@@ -449,7 +455,7 @@ namespace NHibernate.BusinessObjects
           var fieldName = BuildFieldName(pair.Value.Name);
           var fieldInfo = implementationType.GetField(fieldName, BindingFlags.Instance | BindingFlags.NonPublic);
 
-          fieldInfo.SetValue(bo, null);
+          fieldInfo.SetValue(CastToBusinessObject(bo), null);
         }
 
         typeDescriptor = typeDescriptor.BaseType;
@@ -470,7 +476,7 @@ namespace NHibernate.BusinessObjects
             var fieldInfo = implementationType.GetField(fieldName, BindingFlags.Instance | BindingFlags.NonPublic);
             Type childType = fieldInfo.FieldType;
 
-            var childBo = fieldInfo.GetValue(bo);
+            var childBo = fieldInfo.GetValue(CastToBusinessObject(bo));
 
             if (childBo != null)
             {
@@ -478,7 +484,7 @@ namespace NHibernate.BusinessObjects
               var genericMethod = deleteMethod.MakeGenericMethod(childType);
 
               genericMethod.Invoke(this, new[]{childBo});
-              fieldInfo.SetValue(bo, null);
+              fieldInfo.SetValue(CastToBusinessObject(bo), null);
             }
           }
 
@@ -499,7 +505,7 @@ namespace NHibernate.BusinessObjects
       {
         var propertyName = String.Format("Internal{0}", pair.Value.Name);
         var propertyInfo = implementationType.GetProperty(propertyName, BindingFlags.NonPublic | BindingFlags.Instance);
-        var list = propertyInfo.GetValue(bo, new object[] {});
+        var list = propertyInfo.GetValue(CastToBusinessObject((IBusinessObject) bo), new object[] {});
         var icollectionInterface = list.GetType().GetInterface("ICollection`1");
         var clearMethod = icollectionInterface.GetMethod("Clear");
 
@@ -543,7 +549,7 @@ namespace NHibernate.BusinessObjects
         {
           var propertyName = String.Format("Internal{0}", pair.Value.Name);
           var propertyInfo = implementationType.GetProperty(propertyName, BindingFlags.NonPublic | BindingFlags.Instance);
-          var list = propertyInfo.GetValue(bo, new object[] { });
+          var list = propertyInfo.GetValue(CastToBusinessObject((IBusinessObject)bo), new object[] { });
           var icollectionInterface = list.GetType().GetInterface("ICollection`1");
           var clearMethod = icollectionInterface.GetMethod("Clear");
 

@@ -108,7 +108,7 @@ namespace NHibernate.BusinessObjects.Structure
 				currentTypeDescriptor = currentTypeDescriptor.BaseType;
 			}
 
-			ReferencingTypeDescriptors.Add(typeDescriptor, result);
+			ReferencingTypeDescriptors.Add(typeDescriptor, result.Distinct().ToList());
 
 			if (typeDescriptor.BaseType == null)
 			{
@@ -141,7 +141,7 @@ namespace NHibernate.BusinessObjects.Structure
 				currentTypeDescriptor = currentTypeDescriptor.BaseType;
 			}
 
-			ParentTypeDescriptors.Add(typeDescriptor, result);
+			ParentTypeDescriptors.Add(typeDescriptor, result.Distinct().ToList());
 
 			if (typeDescriptor.BaseType == null)
 			{
