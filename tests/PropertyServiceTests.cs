@@ -108,6 +108,16 @@ namespace Solrolin.Tests
         }
 
         [Fact]
+        public void ASetMadeWithoutAContainerHoldsPropertiesAndSets()
+        {
+            var set = new PropertySet();
+            set.CreateProperty("Window.Width", 800);
+            set.CreateProperty("Window.Height", 600);
+            Assert.Equal(800, set.GetProperty<int>("Window.Width").Value);
+            Assert.Equal(2, set.GetPropertySet("Window").Properties.Count());
+        }
+
+        [Fact]
         public void DeletedPropertiesAndSetsAndNewSetsAreSaved()
         {
             IPropertyService service = new PropertyService();

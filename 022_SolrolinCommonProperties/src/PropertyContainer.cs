@@ -8,7 +8,7 @@ namespace Solrolin.Common.Properties {
     [Serializable]
    internal sealed class PropertyContainer : PropertySet, IPropertyContainer {
         
-        public PropertyContainer() {
+        public PropertyContainer() : this(null) {
         }
 
         public PropertyContainer(string name)

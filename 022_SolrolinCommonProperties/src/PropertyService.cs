@@ -96,7 +96,7 @@ namespace Solrolin.Common.Properties {
             }
 
             string directory = Path.GetDirectoryName(file);
-            if(Directory.Exists(directory) == false) {
+            if(string.IsNullOrEmpty(directory) == false && Directory.Exists(directory) == false) {
                 Directory.CreateDirectory(directory);
             }
 

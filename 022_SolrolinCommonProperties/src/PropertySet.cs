@@ -16,7 +16,7 @@ namespace Solrolin.Common.Properties {
         private const string PROPERTIES = "Properties";
         private const string PROPERTYSETS = "PropertySets";
 
-        public PropertySet() {
+        public PropertySet() : this(null, null) {
 
         }
 
@@ -270,7 +270,9 @@ namespace Solrolin.Common.Properties {
         }
 
         private void MarkContainerDirty() {
-            ((PropertyContainer)Container).IsDirty = true;
+            if(Container != null) {
+                ((PropertyContainer)Container).IsDirty = true;
+            }
         }
 
         private void CheckDeleted() {
