@@ -98,10 +98,11 @@ namespace Solrolin.Common.Application.Docking.Views
 
 		private void OnDocumentViewModelsChanged(ObservableCollection<IViewModel> oldViewModels, ObservableCollection<IViewModel> newViewModels)
 		{
-			// Unregister the event for data changes
+			// Unregister the event for data changes and close the documents of the old collection
 			if (oldViewModels != null)
 			{
 				oldViewModels.CollectionChanged -= OnDocumentViewModelsCollectionChanged;
+				this.DocumentViews.Clear();
 			}
 
 			// Register the event for data changes
@@ -151,6 +152,9 @@ namespace Solrolin.Common.Application.Docking.Views
 				case NotifyCollectionChangedAction.Remove:
 					OnDocumentViewModelsRemoved(e.OldItems.Cast<IViewModel>());
 					break;
+				case NotifyCollectionChangedAction.Reset:
+					OnDocumentViewModelsRemoved(this.DocumentViews.Select(dv => dv.ViewModel).Except(this.DocumentViewModels).ToList());
+					break;
 				default:
 					break;
 			}
@@ -165,6 +169,9 @@ namespace Solrolin.Common.Application.Docking.Views
 					break;
 				case NotifyCollectionChangedAction.Remove:
 					OnDockableViewModelsRemoved(e.OldItems.Cast<IDockableDescriptor>());
+					break;
+				case NotifyCollectionChangedAction.Reset:
+					OnDockableViewModelsRemoved(this.DockableContents.Select(c => c.Tag).OfType<IDockableDescriptor>().Except(this.DockableDescriptors).ToList());
 					break;
 				default:
 					break;
@@ -204,6 +211,7 @@ namespace Solrolin.Common.Application.Docking.Views
 					Title = viewModel.DisplayName,
 					Icon = viewModel.Icon,
 					ViewModel = viewModel,
+					Tag = descriptor,
 					DataContext = this.DataContext,
 					DockableStyle = DockableStyle.DockableToBorders | DockableStyle.Floating | DockableStyle.AutoHide | DockableStyle.LeftBorder | DockableStyle.BottomBorder,
 					IsCloseable = descriptor.IsClosable
@@ -255,7 +263,7 @@ namespace Solrolin.Common.Application.Docking.Views
 		{
 			// Remove
 			removedDescriptors.SelectMany(r => this.DockableContents.Cast<DockableView>(), (r, c) => new { r, c })
-				.Where(c => c.c.ViewModel == c.r)
+				.Where(c => c.c.Tag == c.r)
 				.Select(c => c.c).All(c => { c.Close(); return true; });
 		}
 

@@ -1,8 +1,8 @@
 /*
- * A base screen model that hooks into WPF binding and command routing. Construction takes a
- * parent, names, a template selector bound to this instance, a command sink and a subscription to
- * the application shutdown handler. Property setters call NotifyPropertyChanged, which marshals
- * the notice onto the dispatcher of the thread that created the object. Binding validation comes
+ * A base screen model that hooks into WPF binding and command routing. Construction takes a parent,
+ * names, a template selector bound to this instance, a command sink and a weak subscription to the
+ * application shutdown handler. Property setters call NotifyPropertyChanged, which marshals the
+ * notice onto the dispatcher of the thread that created the object. Binding validation comes
  * through the IDataErrorInfo indexer into OnValidate, which reads the property by reflection and
  * checks it against its annotation attributes. Child screen models are created through
  * ViewModelFactory with this instance as their parent, and their views come from the descriptors
@@ -120,12 +120,23 @@ namespace Solrolin.Framework.WPF.ViewModels
             _templateSelector = new ViewModelToViewDataTemplateSelector( this );
             CommandSink = new CommandSink();
 
-            // ServiceLocator.Current must be configured before any view model is built. Once
-            // subscribed, the handler's event keeps a reference to this instance, so
-            // OnApplicationShutdownRequest can run for every live view model.
+            // ServiceLocator.Current must be configured before any view model is built. The
+            // handler's event holds this instance only weakly, so OnApplicationShutdownRequest runs
+            // for every live view model while a discarded one can be collected; its subscription
+            // is dropped at the first request after that.
             var shutdownHandler = ServiceLocator.Current.GetInstance<IFrameworkApplicationShutdownHandler>( "Framework.ApplicationShutdownHandler" );
-            if( shutdownHandler != null )
-                shutdownHandler.ShutdownRequest += OnApplicationShutdownRequest;
+            if( shutdownHandler != null ) {
+                var self = new WeakReference( this );
+                EventHandler<FrameworkApplicationShutdownRequestEventArgs> onShutdownRequest = null;
+                onShutdownRequest = ( sender, e ) => {
+                    var viewModel = ( ViewModel ) self.Target;
+                    if( viewModel != null )
+                        viewModel.OnApplicationShutdownRequest( sender, e );
+                    else
+                        shutdownHandler.ShutdownRequest -= onShutdownRequest;
+                };
+                shutdownHandler.ShutdownRequest += onShutdownRequest;
+            }
         }
 
         /// <summary>
@@ -357,8 +368,10 @@ namespace Solrolin.Framework.WPF.ViewModels
             Contract.Assert( !string.IsNullOrEmpty( propertyName ) );
 
             // With no subscribers there is nothing to marshal, which also spares a dispatcher
-            // round trip.
-            if( _propertyChanged == null )
+            // round trip. The subscribers are read once, so a detach before the callback runs
+            // cannot leave it without a delegate.
+            var propertyChanged = _propertyChanged;
+            if( propertyChanged == null )
                 return;
 
             // We need to raise the event on the dispatcher because we cannot
@@ -367,7 +380,7 @@ namespace Solrolin.Framework.WPF.ViewModels
                 // Dispatcher.Invoke is synchronous, so the setter that called
                 // NotifyPropertyChanged waits until handlers have run on the thread that created
                 // this DependencyObject.
-                _propertyChanged( this, new PropertyChangedEventArgs( propertyName ) );
+                propertyChanged( this, new PropertyChangedEventArgs( propertyName ) );
             } ) );
         }
 
