@@ -1,6 +1,6 @@
 /*
  * Holds the name of the system-wide semaphore that the splash thread releases to wake the caller
- * waiting in SplashScreenLoader.Show.
+ * waiting in SplashScreenLoader.Show; both add the process id to it.
  */
 namespace Solrolin.Framework.WPF.SplashScreen
 {

@@ -1,9 +1,9 @@
 /*
  * Starts the splash screen on its own STA thread and hands the caller an ILoadProgress. Show
- * creates a named semaphore, starts the thread and blocks until the splash window's Loaded handler
- * releases the semaphore. On that thread, Run reads the "progress" configuration section, builds
- * the window with the configured content type and topmost flag, and shows it modally. When
- * progress reaches its maximum, OnProgressChanged asks the window to close.
+ * creates a semaphore named for this process, starts the thread and blocks until the splash
+ * window's Loaded handler releases the semaphore. On that thread, Run reads the "progress"
+ * configuration section, builds the window with the configured content type and topmost flag, and
+ * shows it modally. When progress reaches its maximum, OnProgressChanged asks the window to close.
  */
 using System;
 using System.Configuration;
@@ -47,8 +47,9 @@ namespace Solrolin.Framework.WPF.SplashScreen
         public static Framework.ILoadProgress Show()
         {
             // Initial count 0 and maximum 1, so WaitOne blocks until the window's Loaded handler
-            // releases it once.
-            var semaphore = new Semaphore(0, 1, Constants.SemaphoreName);
+            // releases it once. The name carries the process id, so instances started together
+            // do not share it.
+            var semaphore = new Semaphore(0, 1, Constants.SemaphoreName + System.Diagnostics.Process.GetCurrentProcess().Id);
 
             var t = new Thread(AsyncShow);
             // WPF windows need an STA thread; this thread runs the splash window's dispatcher for
@@ -58,6 +59,7 @@ namespace Solrolin.Framework.WPF.SplashScreen
             t.Start();
 
             semaphore.WaitOne();
+            semaphore.Dispose();
 
             return s_loadProgress;
         }

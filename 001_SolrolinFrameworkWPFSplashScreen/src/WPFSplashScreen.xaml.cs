@@ -132,8 +132,8 @@ namespace Solrolin.Framework.WPF.SplashScreen
             // Release the waiting thread, we're done here.
             // this waiting thread is waiting if ShowSplashScreen is called on a different thread then xaml.cs
 
-            Semaphore semaphore = Semaphore.OpenExisting(Constants.SemaphoreName);
-            semaphore.Release();
+            using (Semaphore semaphore = Semaphore.OpenExisting(Constants.SemaphoreName + System.Diagnostics.Process.GetCurrentProcess().Id))
+                semaphore.Release();
         }
 
         public void CloseSplashScreen()

@@ -120,7 +120,7 @@ namespace Solrolin.Framework
 			try
 			{
 				ResourceManager manager = new ResourceManager(baseName, Assembly.Load(assemblyName));
-				UnmanagedMemoryStream stream = manager.GetStream(resource, CultureInfo.CurrentCulture);
+				UnmanagedMemoryStream stream = manager.GetStream(resource, CultureInfo.CurrentUICulture);
 				if (stream == null)
 				{
 					Log.Debug(CultureInfo.InvariantCulture, m => m(Messages.ResourceResolver_ResourceNotFound, resource, baseName, assemblyName));
