@@ -19,15 +19,15 @@ namespace Solrolin.Common.UndoRedo.Module
                    .SingleInstance();
 
             s_log.Debug(m => m("Register Undo Command"));
-            builder.Register<IUndoCommand>(c => new UndoCommand(c.Resolve<IUndoRedoHandler>()))
+            builder.Register<IUndoCommand>(c => new UndoCommand(c.ResolveNamed<IUndoRedoHandler>(ProvidedExtension.UndoRedo.DefaultUndoRedoHandler)))
                    .InstancePerDependency();
 
             s_log.Debug(m => m("Register Redo Command"));
-            builder.Register<IRedoCommand>(c => new RedoCommand(c.Resolve<IUndoRedoHandler>()))
+            builder.Register<IRedoCommand>(c => new RedoCommand(c.ResolveNamed<IUndoRedoHandler>(ProvidedExtension.UndoRedo.DefaultUndoRedoHandler)))
                    .InstancePerDependency();
 
             s_log.Debug(m => m("Register Cancel Command"));
-            builder.Register<ICancelCommand>(c => new CancelCommand(c.Resolve<IUndoRedoHandler>()))
+            builder.Register<ICancelCommand>(c => new CancelCommand(c.ResolveNamed<IUndoRedoHandler>(ProvidedExtension.UndoRedo.DefaultUndoRedoHandler)))
                    .InstancePerDependency();
         }
     }

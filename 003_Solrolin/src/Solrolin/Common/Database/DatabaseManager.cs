@@ -45,6 +45,9 @@ namespace Solrolin.Common.Database
             var document = BusinessDocumentFactory.GetDocument(server, database, user, password, modelDescriptions, ConfigurationFile);
             document.Open();
 
+            // The document of an earlier connect is closed before the new one takes its place.
+            if (Document != null)
+               Document.Close();
             Document = document;
             Server = server;
             Database = database;
