@@ -73,6 +73,8 @@ namespace NHibernate.BusinessObjects
 
       private void CleanObject<TBO>(TBO bo) where TBO : class, IBusinessObject
       {
+      // An object loaded lazily is a proxy: the object behind it is the one cleaned.
+      bo = (TBO)(object)CastToBusinessObject(bo);
       RemoveReverseLinks(bo);
       ClearReferences(bo);
       ClearReferenceLists(bo);
@@ -150,7 +152,7 @@ namespace NHibernate.BusinessObjects
 
       internal void RemoveOnRollback(IBusinessObject bo)
       {
-      NewObjects.Remove(CastToBusinessObject(bo));
+      NewObjects.Remove((BusinessObject) bo);
       }
 
       #endregion
@@ -455,7 +457,7 @@ namespace NHibernate.BusinessObjects
           var fieldName = BuildFieldName(pair.Value.Name);
           var fieldInfo = implementationType.GetField(fieldName, BindingFlags.Instance | BindingFlags.NonPublic);
 
-          fieldInfo.SetValue(CastToBusinessObject(bo), null);
+          fieldInfo.SetValue(bo, null);
         }
 
         typeDescriptor = typeDescriptor.BaseType;
@@ -476,7 +478,7 @@ namespace NHibernate.BusinessObjects
             var fieldInfo = implementationType.GetField(fieldName, BindingFlags.Instance | BindingFlags.NonPublic);
             Type childType = fieldInfo.FieldType;
 
-            var childBo = fieldInfo.GetValue(CastToBusinessObject(bo));
+            var childBo = fieldInfo.GetValue(bo);
 
             if (childBo != null)
             {
@@ -484,7 +486,7 @@ namespace NHibernate.BusinessObjects
               var genericMethod = deleteMethod.MakeGenericMethod(childType);
 
               genericMethod.Invoke(this, new[]{childBo});
-              fieldInfo.SetValue(CastToBusinessObject(bo), null);
+              fieldInfo.SetValue(bo, null);
             }
           }
 
@@ -505,7 +507,7 @@ namespace NHibernate.BusinessObjects
       {
         var propertyName = String.Format("Internal{0}", pair.Value.Name);
         var propertyInfo = implementationType.GetProperty(propertyName, BindingFlags.NonPublic | BindingFlags.Instance);
-        var list = propertyInfo.GetValue(CastToBusinessObject((IBusinessObject) bo), new object[] {});
+        var list = propertyInfo.GetValue(bo, new object[] {});
         var icollectionInterface = list.GetType().GetInterface("ICollection`1");
         var clearMethod = icollectionInterface.GetMethod("Clear");
 
@@ -549,7 +551,7 @@ namespace NHibernate.BusinessObjects
         {
           var propertyName = String.Format("Internal{0}", pair.Value.Name);
           var propertyInfo = implementationType.GetProperty(propertyName, BindingFlags.NonPublic | BindingFlags.Instance);
-          var list = propertyInfo.GetValue(CastToBusinessObject((IBusinessObject)bo), new object[] { });
+          var list = propertyInfo.GetValue(bo, new object[] { });
           var icollectionInterface = list.GetType().GetInterface("ICollection`1");
           var clearMethod = icollectionInterface.GetMethod("Clear");
 
