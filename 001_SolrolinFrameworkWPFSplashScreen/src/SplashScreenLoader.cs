@@ -47,9 +47,8 @@ namespace Solrolin.Framework.WPF.SplashScreen
         public static Framework.ILoadProgress Show()
         {
             // Initial count 0 and maximum 1, so WaitOne blocks until the window's Loaded handler
-            // releases it once. The name carries the process id, so instances started together
-            // do not share it.
-            var semaphore = new Semaphore(0, 1, Constants.SemaphoreName + System.Diagnostics.Process.GetCurrentProcess().Id);
+            // releases it once.
+            var semaphore = new Semaphore(0, 1, Constants.ProcessSemaphoreName);
 
             var t = new Thread(AsyncShow);
             // WPF windows need an STA thread; this thread runs the splash window's dispatcher for

@@ -132,7 +132,7 @@ namespace Solrolin.Framework.WPF.SplashScreen
             // Release the waiting thread, we're done here.
             // this waiting thread is waiting if ShowSplashScreen is called on a different thread then xaml.cs
 
-            using (Semaphore semaphore = Semaphore.OpenExisting(Constants.SemaphoreName + System.Diagnostics.Process.GetCurrentProcess().Id))
+            using (Semaphore semaphore = Semaphore.OpenExisting(Constants.ProcessSemaphoreName))
                 semaphore.Release();
         }
 
