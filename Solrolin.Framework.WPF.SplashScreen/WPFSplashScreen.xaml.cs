@@ -157,7 +157,7 @@ namespace Solrolin.Framework.WPF.SplashScreen
 
             // MainWindow is read through the application's dispatcher because it belongs to the
             // application's UI thread.
-            while ((bool)System.Windows.Application.Current.Dispatcher.Invoke(new Func<bool>(() => System.Windows.Application.Current.MainWindow == null)))
+            while (System.Windows.Application.Current.Dispatcher.Invoke(new Func<bool>(() => System.Windows.Application.Current.MainWindow == null)))
                 Thread.Sleep(100);
 
             // This Dispatcher is the splash window's own, so DoClose runs on the splash thread.

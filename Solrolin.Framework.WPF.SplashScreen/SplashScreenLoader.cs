@@ -81,7 +81,7 @@ namespace Solrolin.Framework.WPF.SplashScreen
             var element = progressConfigSection.SplashScreenElement;
 
             // Using a string instead of type for config purposes, for better typesafe we could change it to type later.
-            var contenttype = Type.GetType(element.Content, true);
+            var contentType = Type.GetType(element.Content, true);
 
             bool topmost;
             if (!bool.TryParse(element.Topmost, out topmost))
@@ -90,7 +90,7 @@ namespace Solrolin.Framework.WPF.SplashScreen
 
             _splashScreen = new WPFSplashScreen
                 {
-                    ContentType = contenttype,
+                    ContentType = contentType,
                     LoadProgress = LoadProgress, // injecting it before show.
                     Topmost = topmost
                 };
