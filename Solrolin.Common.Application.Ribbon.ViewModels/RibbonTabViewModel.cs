@@ -25,8 +25,8 @@ namespace Solrolin.Common.Application.Ribbon.ViewModels {
 
     public ObservableCollection<IRibbonGroupViewModel> GroupDataCollection { get; private set; }
 
-    public void RegisterRibbonGroups(IEnumerable<IRibbonGroupDescriptor> groupDescrptors) {
-      foreach (var descriptor in groupDescrptors) {
+    public void RegisterRibbonGroups(IEnumerable<IRibbonGroupDescriptor> groupDescriptors) {
+      foreach (var descriptor in groupDescriptors) {
         RegisterDataTemplate(descriptor);
         GroupDataCollection.Add(CreateViewModel<IRibbonGroupViewModel>(descriptor.ViewModelType));
       }

@@ -36,6 +36,6 @@ namespace Solrolin.Common.Application.Ribbon.ViewModels {
     /// <summary>
     /// Registers all RibbonGroups according to the given descriptors.
     /// </summary>
-    void RegisterRibbonGroups(IEnumerable<IRibbonGroupDescriptor> groupDescrptors);
+    void RegisterRibbonGroups(IEnumerable<IRibbonGroupDescriptor> groupDescriptors);
   }
 }
