@@ -84,7 +84,7 @@ namespace Solrolin.Common.Application.Docking.Views
 
 		private static void OnDockableDescriptorsChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
 		{
-			((AdDockingManager)obj).OnDockableViewModelsChanged((ObservableCollection<IDockableDescriptor>)e.OldValue, (ObservableCollection<IDockableDescriptor>)e.NewValue);
+			((AdDockingManager)obj).OnDockableDescriptorsChanged((ObservableCollection<IDockableDescriptor>)e.OldValue, (ObservableCollection<IDockableDescriptor>)e.NewValue);
 		}
 
 		private static void OnActiveViewModelChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
@@ -113,19 +113,19 @@ namespace Solrolin.Common.Application.Docking.Views
 			}
 		}
 
-		private void OnDockableViewModelsChanged(ObservableCollection<IDockableDescriptor> oldDescriptors, ObservableCollection<IDockableDescriptor> newDescriptors)
+		private void OnDockableDescriptorsChanged(ObservableCollection<IDockableDescriptor> oldDescriptors, ObservableCollection<IDockableDescriptor> newDescriptors)
 		{
 			// Unregister the event for data changes
 			if (oldDescriptors != null)
 			{
-				oldDescriptors.CollectionChanged -= OnDockableViewModelsCollectionChanged;
+				oldDescriptors.CollectionChanged -= OnDockableDescriptorsCollectionChanged;
 			}
 
 			// Register the event for data changes
 			if (newDescriptors != null)
 			{
-				newDescriptors.CollectionChanged += OnDockableViewModelsCollectionChanged;
-				OnDockableViewModelsAdded(newDescriptors);
+				newDescriptors.CollectionChanged += OnDockableDescriptorsCollectionChanged;
+				OnDockableDescriptorsAdded(newDescriptors);
 			}
 		}
 
@@ -160,18 +160,18 @@ namespace Solrolin.Common.Application.Docking.Views
 			}
 		}
 
-		private void OnDockableViewModelsCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
+		private void OnDockableDescriptorsCollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
 		{
 			switch (e.Action)
 			{
 				case NotifyCollectionChangedAction.Add:
-					OnDockableViewModelsAdded(e.NewItems.Cast<IDockableDescriptor>());
+					OnDockableDescriptorsAdded(e.NewItems.Cast<IDockableDescriptor>());
 					break;
 				case NotifyCollectionChangedAction.Remove:
-					OnDockableViewModelsRemoved(e.OldItems.Cast<IDockableDescriptor>());
+					OnDockableDescriptorsRemoved(e.OldItems.Cast<IDockableDescriptor>());
 					break;
 				case NotifyCollectionChangedAction.Reset:
-					OnDockableViewModelsRemoved(this.DockableContents.Select(c => c.Tag).OfType<IDockableDescriptor>().Except(this.DockableDescriptors).ToList());
+					OnDockableDescriptorsRemoved(this.DockableContents.Select(c => c.Tag).OfType<IDockableDescriptor>().Except(this.DockableDescriptors).ToList());
 					break;
 				default:
 					break;
@@ -198,7 +198,7 @@ namespace Solrolin.Common.Application.Docking.Views
 			}
 		}
 
-		private void OnDockableViewModelsAdded(IEnumerable<IDockableDescriptor> descriptors)
+		private void OnDockableDescriptorsAdded(IEnumerable<IDockableDescriptor> descriptors)
 		{
 			// Add
 			foreach (var descriptor in descriptors)
@@ -259,7 +259,7 @@ namespace Solrolin.Common.Application.Docking.Views
 				});
 		}
 
-		private void OnDockableViewModelsRemoved(IEnumerable<IDockableDescriptor> removedDescriptors)
+		private void OnDockableDescriptorsRemoved(IEnumerable<IDockableDescriptor> removedDescriptors)
 		{
 			// Remove
 			removedDescriptors.SelectMany(r => this.DockableContents.Cast<DockableView>(), (r, c) => new { r, c })
