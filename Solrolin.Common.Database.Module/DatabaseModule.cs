@@ -47,7 +47,7 @@ namespace Solrolin.Common.Database.Module
 
             s_log.Debug(m => m("  Register connection dialog"));
             builder
-                .Register<IConnectionViewModel>(c => new ConnectionViewModel()).OnActivating((handler) => ((IViewModel)handler.Instance).DisplayName = handler.Context.ResolveNamed<IWPFLocalizer>(RequiredExtension.Framework.WPF.Localizer).GetString("Database.ConnectionDialogTitle"))
+                .Register<IConnectionViewModel>(c => new ConnectionViewModel()).OnActivating((handler) => handler.Instance.DisplayName = handler.Context.ResolveNamed<IWPFLocalizer>(RequiredExtension.Framework.WPF.Localizer).GetString("Database.ConnectionDialogTitle"))
                     .OnActivating(handler => handler.Instance.SetConnectionData(handler.Context.ResolveOptionalNamed<IConnectionDataProvider>(RequiredExtension.Database.ConnectionDataProvider)))
                 .InstancePerDependency();
             builder
