@@ -167,16 +167,16 @@ namespace Solrolin.Common.Database.ViewModels
             Password = null;
             AuthenticationType = EAuthenticationType.WindowsAuthentication;
             ServerType = EServerType.SQLServer2005;
-            ServerTypes = Enum.GetValues(typeof(EServerType)).Cast<EServerType>().Select(e => e).ToList();
+            ServerTypes = Enum.GetValues(typeof(EServerType)).Cast<EServerType>().ToList();
             ServerTypesCollectionView = CollectionViewSource.GetDefaultView(ServerTypes);
-            ServerTypesCollectionView.CurrentChanged += (param0, param1) => {
+            ServerTypesCollectionView.CurrentChanged += (sender, e) => {
                 var serverType = (EServerType)ServerTypesCollectionView.CurrentItem;
                 if (ServerType != serverType)
                     SetServerType(serverType, AuthenticationType);
             };
-            AuthenticationTypes = Enum.GetValues(typeof(EAuthenticationType)).Cast<EAuthenticationType>().Select(e => e).ToList();
+            AuthenticationTypes = Enum.GetValues(typeof(EAuthenticationType)).Cast<EAuthenticationType>().ToList();
             AuthenticationTypesCollectionView = CollectionViewSource.GetDefaultView(AuthenticationTypes);
-            AuthenticationTypesCollectionView.CurrentChanged += (param0, param1) => {
+            AuthenticationTypesCollectionView.CurrentChanged += (sender, e) => {
                 var authenticationType = (EAuthenticationType)AuthenticationTypesCollectionView.CurrentItem;
                 if (AuthenticationType != authenticationType)
                     SetAuthenticationType(authenticationType);

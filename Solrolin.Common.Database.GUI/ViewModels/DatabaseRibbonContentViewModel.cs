@@ -31,7 +31,7 @@ namespace Solrolin.Common.Database.ViewModels
                 return new DelegateCommand(Disconnect, () => IsConnected);
             }
         }
-        public new bool IsConnected {
+        public bool IsConnected {
             get { return _isConnected; }
             private set
             {
@@ -54,7 +54,7 @@ namespace Solrolin.Common.Database.ViewModels
                 }
             }
         }
-        public new String Database
+        public String Database
         {
             get { return _database; }
             private set
