@@ -32,10 +32,8 @@ namespace Solrolin.Common.Properties {
             _properties = new Dictionary<string, IProperty>();
             Name = info.GetValue<string>(NAME);
             _propertySets = info.GetValue<PropertySet[]>(PROPERTYSETS)
-                .Select(s => s)
                 .ToDictionary(key => key.Name, value => (IPropertySet)value);
             _internalProperties = info.GetValue<Property[]>(PROPERTIES)
-                .Select(s => s)
                 .ToDictionary(key => key.Name, value => value);
         }
 
@@ -235,8 +233,8 @@ namespace Solrolin.Common.Properties {
             }
 
             if(string.IsNullOrEmpty(remaining)) {
-                PropertySet container = (PropertySet)_propertySets[name];
-                container.Delete();
+                PropertySet propertySet = (PropertySet)_propertySets[name];
+                propertySet.Delete();
                 this._propertySets.Remove(name);
                 MarkContainerDirty();
             } else {
@@ -298,7 +296,7 @@ namespace Solrolin.Common.Properties {
                 remaining = string.Empty;
             } else {
                 name = path.Substring(0, index);
-                remaining = path.Substring((index + 1));
+                remaining = path.Substring(index + 1);
             }
         }
 
