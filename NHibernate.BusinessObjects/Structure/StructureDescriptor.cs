@@ -29,7 +29,7 @@ namespace NHibernate.BusinessObjects.Structure
 
 			foreach (var file in structures)
 			{
-				ReadTypeDesriptions(file);
+				ReadTypeDescriptions(file);
 			}
 		}
 
@@ -195,7 +195,7 @@ namespace NHibernate.BusinessObjects.Structure
 		/// <summary>
 		/// Reads the description file and creates <c>TypeDescriptor</c> objects.
 		/// </summary>
-		private void ReadTypeDesriptions(string file)
+		private void ReadTypeDescriptions(string file)
 		{
 			string @namespace;
 			XmlNamespaceManager namespaceManager;

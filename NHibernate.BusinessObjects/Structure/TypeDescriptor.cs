@@ -39,10 +39,10 @@ namespace NHibernate.BusinessObjects.Structure
         /// <param name="description">The description.</param>
         /// <param name="namespace">The namespace.</param>
         /// <param name="file">The file.</param>
-        public TypeDescriptor(Dictionary<string, TypeDescriptor> typeDescriptors, XmlElement description, string @namespace, string @file)
+        public TypeDescriptor(Dictionary<string, TypeDescriptor> typeDescriptors, XmlElement description, string @namespace, string file)
             : base(typeDescriptors, description)
         {
-            File = @file;
+            File = file;
             PropertyDescriptors = new Dictionary<string, PropertyDescriptor>();
             Namespace = @namespace;
             Read();

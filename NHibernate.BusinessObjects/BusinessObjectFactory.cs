@@ -53,7 +53,7 @@ namespace NHibernate.BusinessObjects
       public void DeleteObject<TBO>(TBO bo) where TBO : class, IBusinessObject
       {
       ISession session = SessionImpl.NHibernateSession;
-      FlushMode fm = session.FlushMode;
+      FlushMode flushMode = session.FlushMode;
 
       session.FlushMode = FlushMode.Never;
       try
@@ -63,7 +63,7 @@ namespace NHibernate.BusinessObjects
       }
       finally
       {
-        session.FlushMode = fm;
+        session.FlushMode = flushMode;
       }
       }
 
@@ -109,13 +109,13 @@ namespace NHibernate.BusinessObjects
         referencingTypes = referencingTypes.Where(t => implementationTypes.Contains(t.QualifiedName));
       }
 
-      List<IBusinessObject> referingBos = new List<IBusinessObject>();
+      List<IBusinessObject> referringBos = new List<IBusinessObject>();
       foreach (IQuery query in QueryFactory.CreateReverseLinkQueries(SessionImpl.NHibernateSession, bo, typeDescriptor, referencingTypes))
       {
-        referingBos.AddRange(query.List().Cast<IBusinessObject>());
+        referringBos.AddRange(query.List().Cast<IBusinessObject>());
       }
 
-      return referingBos;
+      return referringBos;
       }
 
       internal IBusinessObject GetParent(IBusinessObject bo)
@@ -205,7 +205,7 @@ namespace NHibernate.BusinessObjects
       throw new BusinessException(SessionImpl, EBusinessError.FatalError, "Unknown implementation type for business object.");
     }
 
-    internal void SwitchBusinessObjectsIfNeccessary(BusinessObject first, BusinessObject second)
+    internal void SwitchBusinessObjectsIfNecessary(BusinessObject first, BusinessObject second)
     {
       if ((first.State & EBusinessObjectState.Transient) != EBusinessObjectState.Transient
         || (second.State & EBusinessObjectState.Transient) != EBusinessObjectState.Transient)
@@ -672,10 +672,9 @@ namespace NHibernate.BusinessObjects
       {
         pi = boType.GetProperty(childDescriptor.Name,
                       (BindingFlags.Public | BindingFlags.Instance | BindingFlags.NonPublic));
-        if (pi == (PropertyInfo) null || pi.CanWrite)
+        if (pi == null || pi.CanWrite)
           break;
-        var stp = boType.BaseType;
-        boType = stp;
+        boType = boType.BaseType;
       } while (boType != null);
       pi.SetValue(bo, createdChild, null);
     }

@@ -395,7 +395,7 @@ namespace NHibernate.BusinessObjects
             if (referenced.SessionImpl != this)
                 throw new BusinessException(this, EBusinessError.Session, "The referenced business object belongs to another session.");
 
-            BusinessObjectFactory.SwitchBusinessObjectsIfNeccessary(referenced, bo);
+            BusinessObjectFactory.SwitchBusinessObjectsIfNecessary(referenced, bo);
             bo.State |= EBusinessObjectState.LinksChanged;
         }
 

@@ -329,7 +329,7 @@ namespace NHibernate.BusinessObjects
 
 			// Distinct keeps the first-seen order: a queue of Name, Parent, Name sends Name, then
 			// Parent.
-			var propNamesToNotify = (from prop in _notificationCache select prop).Distinct().ToList();
+			var propNamesToNotify = _notificationCache.Distinct().ToList();
 			_notificationCache.Clear();
 
 			foreach (var propName in propNamesToNotify)
