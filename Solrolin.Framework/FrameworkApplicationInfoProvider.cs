@@ -71,8 +71,7 @@ namespace Solrolin.Framework {
 
                 // Returns the live dictionary rather than a copy, so the four keys are visible and
                 // writable through it.
-                IDictionary<string, string> result = _infos;
-                return result;
+                return _infos;
             }
         }
 
@@ -222,8 +221,7 @@ namespace Solrolin.Framework {
             // exactly as with a direct assignment.
             ApplicationName = applicationName;
 
-            FrameworkApplicationInfoProvider result = this;
-            return result;
+            return this;
         }
 
         /// <summary>
@@ -241,8 +239,7 @@ namespace Solrolin.Framework {
             // is stored.
             ApplicationDisplayName = applicationDisplayName;
 
-            FrameworkApplicationInfoProvider result = this;
-            return result;
+            return this;
         }
 
         /// <summary>
@@ -260,8 +257,7 @@ namespace Solrolin.Framework {
             // is stored.
             ApplicationVendorName = vendorName;
 
-            FrameworkApplicationInfoProvider result = this;
-            return result;
+            return this;
         }
 
         /// <summary>
@@ -279,8 +275,7 @@ namespace Solrolin.Framework {
             // is stored.
             ApplicationVendorDisplayName = vendorDisplayName;
 
-            FrameworkApplicationInfoProvider result = this;
-            return result;
+            return this;
         }
 
         /// <summary>

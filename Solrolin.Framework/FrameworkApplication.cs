@@ -106,8 +106,7 @@ namespace Solrolin.Framework {
             // removal removes one occurrence.
             OnException += handler;
 
-            IFrameworkApplication result = this;
-            return result;
+            return this;
         }
 
         public IFrameworkApplication RemoveExceptionHandler( EventHandler<ExceptionEventArgs> handler ) {
@@ -116,8 +115,7 @@ namespace Solrolin.Framework {
 
             OnException -= handler;
 
-            IFrameworkApplication result = this;
-            return result;
+            return this;
         }
 
         public IFrameworkApplication SetLoadProgress( ILoadProgress loadProgress ) {
@@ -126,8 +124,7 @@ namespace Solrolin.Framework {
 
             LoadProgress = loadProgress;
 
-            IFrameworkApplication result = this;
-            return result;
+            return this;
         }
 
         #endregion - Framework.IFrameworkApplication -
@@ -150,10 +147,9 @@ namespace Solrolin.Framework {
                 // "Framework.ApplicationShutdownHandler" first and falls back to
                 // "Framework.DefaultApplicationShutdownHandler" only when the first lookup yields
                 // null. The lookup runs on every read.
-                IFrameworkApplicationShutdownHandler result = _shutdownHandler ??
+                return _shutdownHandler ??
                     ServiceLocator.Current.GetInstance<IFrameworkApplicationShutdownHandler>( "Framework.ApplicationShutdownHandler" ) ??
                     ServiceLocator.Current.GetInstance<IFrameworkApplicationShutdownHandler>( "Framework.DefaultApplicationShutdownHandler" );
-                return result;
             }
             set {
                 Contract.Requires<ArgumentNullException>( value != null );

@@ -52,10 +52,8 @@ namespace Solrolin.Framework
          Contract.Requires<ArgumentException>(ResourceTokenResolver.ResourceMatch.IsMatch(resource));
          Contract.Ensures(Contract.Result<object>() != null);
 
-         // ResolveString never returns null, so this boxed result keeps the non-null guarantee.
-         object result = ResolveString(resource);
-
-         return result;
+         // ResolveString never returns null, so the boxed result keeps the non-null guarantee.
+         return ResolveString(resource);
       }
 
       /// <summary>

@@ -122,9 +122,7 @@ namespace Solrolin.Framework
         {
             Contract.Requires<ArgumentNullException>( item != null );
 
-            var result = item.Subject;
-
-            return result;
+            return item.Subject;
         }
 
         private IEnumerable<TKey> _after;

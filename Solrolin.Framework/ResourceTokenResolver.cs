@@ -23,7 +23,7 @@ namespace Solrolin.Framework
 		public object ResolveObject(string resource)
 		{
 			Contract.Requires<ArgumentException>(!string.IsNullOrEmpty(resource));
-			Contract.Requires<ArgumentException>(ResourceTokenResolver.ResourceMatch.IsMatch(resource));
+			Contract.Requires<ArgumentException>(ResourceMatch.IsMatch(resource));
 			Contract.Ensures(Contract.Result<object>() != null);
 
 			try
@@ -36,7 +36,7 @@ namespace Solrolin.Framework
 				{
 					throw new ResourceException(Messages.ResourceResolver_ParseResourceToken_Object, name, baseName, assemblyName);
 				}
-				return ResolveObject(match.Groups[ResourceMatch.GroupNumberFromName("resource")].Value, match.Groups[ResourceMatch.GroupNumberFromName("basename")].Value, match.Groups[ResourceMatch.GroupNumberFromName("assembly")].Value);
+				return ResolveObject(name, baseName, assemblyName);
 			}
 			catch (Exception exception)
 			{
@@ -48,7 +48,7 @@ namespace Solrolin.Framework
 		public Stream ResolveStream(string resource)
 		{
 			Contract.Requires<ArgumentException>(!string.IsNullOrEmpty(resource));
-			Contract.Requires<ArgumentException>(ResourceTokenResolver.ResourceMatch.IsMatch(resource));
+			Contract.Requires<ArgumentException>(ResourceMatch.IsMatch(resource));
 			Contract.Ensures(Contract.Result<Stream>() != null);
 
 			try
@@ -61,7 +61,7 @@ namespace Solrolin.Framework
 				{
 					throw new ResourceException(Messages.ResourceResolver_ParseResourceToken_Stream, name, baseName, assemblyName);
 				}
-				return ResolveStream(match.Groups[ResourceMatch.GroupNumberFromName("resource")].Value, match.Groups[ResourceMatch.GroupNumberFromName("basename")].Value, match.Groups[ResourceMatch.GroupNumberFromName("assembly")].Value);
+				return ResolveStream(name, baseName, assemblyName);
 			}
 			catch (Exception exception)
 			{
@@ -168,7 +168,7 @@ namespace Solrolin.Framework
 			{
 				throw new ResourceException(Messages.ResourceResolver_ParseResourceToken_String, name, baseName, assemblyName);
 			}
-			string value = ResolveString(match.Groups[ResourceMatch.GroupNumberFromName("resource")].Value, match.Groups[ResourceMatch.GroupNumberFromName("basename")].Value, match.Groups[ResourceMatch.GroupNumberFromName("assembly")].Value);
+			string value = ResolveString(name, baseName, assemblyName);
 			return value ?? match.Groups[0].Value;
 		}
 	}

@@ -35,8 +35,7 @@ namespace Solrolin.Framework {
         /// pairs in the same order.
         /// </summary>
         System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() {
-            System.Collections.IEnumerator result = GetEnumerator();
-            return result;
+            return GetEnumerator();
         }
 
         #endregion
@@ -44,8 +43,7 @@ namespace Solrolin.Framework {
         #region -- IEnumerable<KeyValuePair<string, string>> --
 
         public IEnumerator<KeyValuePair<string, string>> GetEnumerator() {
-            IEnumerator<KeyValuePair<string, string>> result = Dictionary.GetEnumerator();
-            return result;
+            return Dictionary.GetEnumerator();
         }
 
         #endregion
@@ -61,8 +59,7 @@ namespace Solrolin.Framework {
         }
 
         public bool Contains( KeyValuePair<string, string> item ) {
-            bool result = Dictionary.Contains( item );
-            return result;
+            return Dictionary.Contains( item );
         }
 
         public void CopyTo( KeyValuePair<string, string>[] array, int arrayIndex ) {
@@ -79,8 +76,7 @@ namespace Solrolin.Framework {
 
         public int Count {
             get {
-                int result = Dictionary.Count;
-                return result;
+                return Dictionary.Count;
             }
         }
 
@@ -96,8 +92,7 @@ namespace Solrolin.Framework {
 
         public bool ContainsKey( string key ) {
 
-            bool result = Dictionary.ContainsKey( key );
-            return result;
+            return Dictionary.ContainsKey( key );
         }
 
         /// <summary>
@@ -113,8 +108,7 @@ namespace Solrolin.Framework {
         }
 
         public bool TryGetValue( string key, out string value ) {
-            bool result = Dictionary.TryGetValue( key, out value );
-            return result;
+            return Dictionary.TryGetValue( key, out value );
         }
 
         /// <summary>
@@ -136,15 +130,13 @@ namespace Solrolin.Framework {
         /// </summary>
         public ICollection<string> Keys {
             get {
-                ICollection<string> result = Dictionary.Keys;
-                return result;
+                return Dictionary.Keys;
             }
         }
 
         public ICollection<string> Values {
             get {
-                ICollection<string> result = Dictionary.Values;
-                return result;
+                return Dictionary.Values;
             }
         }
         #endregion

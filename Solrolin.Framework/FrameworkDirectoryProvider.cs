@@ -426,11 +426,9 @@ namespace Solrolin.Framework
 
             startupPath = Path.GetDirectoryName(startupPath);
 
-            var resultPath = startupPath;
+			Contract.Ensures( !string.IsNullOrEmpty( startupPath ) );
 
-			Contract.Ensures( !string.IsNullOrEmpty( resultPath ) );
-
-			return resultPath;
+			return startupPath;
 		}
 
 		/// <summary>
