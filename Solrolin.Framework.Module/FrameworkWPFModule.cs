@@ -35,8 +35,7 @@ namespace Solrolin.Framework.Module
                 .Named<IWPFLocalizer>(ProvidedExtension.Framework.WPF.Localizer)
                 .OnActivating(handler =>
                 {
-                    var localizer = handler.Instance;
-                    localizer.RegisterResources(handler.Context.Resolve<IEnumerable<IResourceDescriptor>>());
+                    handler.Instance.RegisterResources(handler.Context.Resolve<IEnumerable<IResourceDescriptor>>());
                 })
                 .SingleInstance();
         }
