@@ -73,7 +73,7 @@ namespace Solrolin.Framework.WPF.ViewModels
         /// <summary>
         /// Initializes a new instance of the <see cref="ViewModel"/> class.
         /// </summary>
-        protected ViewModel() : this( ( IViewModel )null, string.Empty, string.Empty ) { }
+        protected ViewModel() : this( null, string.Empty, string.Empty ) { }
 
         /// <summary>
         /// Initializes a new instance of the <see cref="ViewModel"/> class.
