@@ -74,23 +74,23 @@ namespace NHibernate.BusinessObjects
                     (Session(), EBusinessError.Session, "Business object cannot be moved. It is not a contained in the current child list.");
 
             // The target must be a collection of this type; it is checked before anything changes.
-            BusinessCollection<TBO> t = target as BusinessCollection<TBO>;
-            if (t == null)
+            BusinessCollection<TBO> targetCollection = target as BusinessCollection<TBO>;
+            if (targetCollection == null)
                 throw new BusinessException(Session(), EBusinessError.Session, "Business object cannot be moved. Wrong type of target list.");
 
             // Both owners change, so both owners' locks are tested.
             TestObjectLock();
-            t.TestObjectLock();
+            targetCollection.TestObjectLock();
 
             // Remove from child list.
             InternalSet().Remove(bo);
             SetModified();
             // Add in new list.
-            t.InternalSet().Add(bo);
+            targetCollection.InternalSet().Add(bo);
             // The target's owner is marked modified too, so both collections are written on flush.
-            t.SetModified();
+            targetCollection.SetModified();
             // Update parent to new owner.
-            ((BusinessObject)(object)bo).Parent = t.Owner;
+            ((BusinessObject)(object)bo).Parent = targetCollection.Owner;
         }
         /// <summary>
         /// The owner whose lock every change tests and which every change marks modified; it is set
