@@ -108,14 +108,15 @@ namespace NHibernate.BusinessObjects.Structure
 				currentTypeDescriptor = currentTypeDescriptor.BaseType;
 			}
 
-			ReferencingTypeDescriptors.Add(typeDescriptor, result.Distinct().ToList());
+			var referencing = result.Distinct().ToList();
+			ReferencingTypeDescriptors.Add(typeDescriptor, referencing);
 
 			if (typeDescriptor.BaseType == null)
 			{
-				return result;
+				return referencing;
 			}
 
-			return result.Union(GetReferencingTypes(typeDescriptor.BaseType));
+			return referencing.Union(GetReferencingTypes(typeDescriptor.BaseType));
 		}
 
 		/// <summary>
@@ -141,13 +142,14 @@ namespace NHibernate.BusinessObjects.Structure
 				currentTypeDescriptor = currentTypeDescriptor.BaseType;
 			}
 
-			ParentTypeDescriptors.Add(typeDescriptor, result.Distinct().ToList());
+			var parents = result.Distinct().ToList();
+			ParentTypeDescriptors.Add(typeDescriptor, parents);
 
 			if (typeDescriptor.BaseType == null)
 			{
-				return result;
+				return parents;
 			}
-			return result.Union(GetParentTypes(typeDescriptor.BaseType));
+			return parents.Union(GetParentTypes(typeDescriptor.BaseType));
 		}
 
 		/// <summary>
