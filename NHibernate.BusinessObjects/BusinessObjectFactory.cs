@@ -74,7 +74,8 @@ namespace NHibernate.BusinessObjects
       private void CleanObject<TBO>(TBO bo) where TBO : class, IBusinessObject
       {
       // An object loaded lazily is a proxy: the object behind it is the one cleaned.
-      bo = (TBO)(object)CastToBusinessObject(bo);
+      BusinessObject implBo = CastToBusinessObject(bo);
+      bo = (TBO)(object)implBo;
       RemoveReverseLinks(bo);
       ClearReferences(bo);
       ClearReferenceLists(bo);
@@ -82,7 +83,6 @@ namespace NHibernate.BusinessObjects
 
       SessionImpl.NHibernateSession.Delete(bo);
 
-      BusinessObject implBo = CastToBusinessObject(bo);
       implBo.State = EBusinessObjectState.Transient;
 
       DeleteChildren(bo);
